@@ -1,0 +1,56 @@
+#region Using Directives
+
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Common = Neurotec.LicenseCommon;
+
+#endregion
+
+namespace Neurotec
+{
+    public class NLicenseNameList : List<NLicenseName>
+    {
+        /// <summary>
+        /// Built on the first call and kept for the rest of the process. Changes callers make to
+        /// the returned list are seen by all later callers.
+        /// </summary>
+        private static NLicenseNameList _licenseNameList;
+
+        #region Static methods
+       
+
+        /// <summary>
+        /// A product appears once for each licence type it supports, in the order Local, Trial,
+        /// Forever. If NLicenseManager throws, nothing is cached and the next call tries again.
+        /// </summary>
+        public static NLicenseNameList GetLicenseNameList()
+        {
+            if (_licenseNameList == null)
+            {
+                NLicenseNameList list = new NLicenseNameList();
+                uint[] productIds = Licensing.NLicenseManager.GetProductIds();
+                foreach (uint productId in productIds)
+                {
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Local))
+                    {
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Local), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Local), Licensing.NLicenseType.Local);
+                        list.Add(name);
+                    }
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Trial))
+                    {
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Trial), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Trial), Licensing.NLicenseType.Trial);
+                        list.Add(name);
+                    }
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Forever))
+                    {
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Forever), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Forever), Licensing.NLicenseType.Forever);
+                        list.Add(name);
+                    }
+                }
+                _licenseNameList = list;
+            }
+            return _licenseNameList;
+        }
+        #endregion
+    }
+}
