@@ -20,8 +20,8 @@ namespace Neurotec
        
 
         /// <summary>
-        /// A product appears once for each licence type it supports, in the order Local, Trial,
-        /// Forever. If NLicenseManager throws, nothing is cached and the next call tries again.
+        /// A product appears once for each licence type it supports, in the order SingleComputer,
+        /// Concurrent, Signed. If NLicenseManager throws, nothing is cached and the next call tries again.
         /// </summary>
         public static NLicenseNameList GetLicenseNameList()
         {
@@ -31,19 +31,19 @@ namespace Neurotec
                 uint[] productIds = Licensing.NLicenseManager.GetProductIds();
                 foreach (uint productId in productIds)
                 {
-                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Local))
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.SingleComputer))
                     {
-                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Local), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Local), Licensing.NLicenseType.Local);
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.SingleComputer), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.SingleComputer), Licensing.NLicenseType.SingleComputer);
                         list.Add(name);
                     }
-                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Trial))
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Concurrent))
                     {
-                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Trial), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Trial), Licensing.NLicenseType.Trial);
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Concurrent), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Concurrent), Licensing.NLicenseType.Concurrent);
                         list.Add(name);
                     }
-                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Forever))
+                    if (Licensing.NLicenseManager.IsLicenseTypeSupported(productId, Licensing.NLicenseType.Signed))
                     {
-                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Forever), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Forever), Licensing.NLicenseType.Forever);
+                        var name = new NLicenseName(productId, Licensing.NLicenseManager.GetShortProductName(productId, Licensing.NLicenseType.Signed), Licensing.NLicenseManager.GetLongProductName(productId, Licensing.NLicenseType.Signed), Licensing.NLicenseType.Signed);
                         list.Add(name);
                     }
                 }

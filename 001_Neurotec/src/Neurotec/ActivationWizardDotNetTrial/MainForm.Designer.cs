@@ -47,7 +47,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
             this.btnStartStop = new System.Windows.Forms.Button();
             this.pbPgIsRunning = new System.Windows.Forms.PictureBox();
             this.lblPgIsRunning = new System.Windows.Forms.Label();
-            this.nLabel = new Neurotec.ActivationWizardDotNetTrial.NLabel();
+            this.nLabel = new Neurotec.Gui.NLabel();
             this.bwTrialUpdater = new System.ComponentModel.BackgroundWorker();
             this.mainMenu.SuspendLayout();
             this.tlPanel.SuspendLayout();
@@ -299,6 +299,6 @@ namespace Neurotec.ActivationWizardDotNetTrial
         private System.Windows.Forms.Label lblPgIsRunning;
         private System.ComponentModel.BackgroundWorker bwTrialUpdater;
         private System.Windows.Forms.ToolStripMenuItem trialProductsToolStripMenuItem;
-        private NLabel nLabel;
+        private Neurotec.Gui.NLabel nLabel;
     }
 }

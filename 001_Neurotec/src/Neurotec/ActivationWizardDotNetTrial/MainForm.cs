@@ -71,7 +71,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
         private void MainForm_Shown(object sender, EventArgs e)
         {
             bool isPgRunning;
-            var runningPgsInfo = WindowsServices.GetRunningPgsInfo(out isPgRunning);
+            var runningPgsInfo = Diagnostics.GetRunningPgsInfo(out isPgRunning);
 
             // Escaped because the name contains parentheses, which would otherwise be read as a
             // regex group.
@@ -181,7 +181,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
             {
                 UpdateStatusMessage("Refreshing ... ");
                 bool isPgRunning;
-                var runningPgsInfo = WindowsServices.GetRunningPgsInfo(out isPgRunning);
+                var runningPgsInfo = Diagnostics.GetRunningPgsInfo(out isPgRunning);
                 UpdatePgsInfo(runningPgsInfo, isPgRunning);
                 try
                 {
@@ -223,16 +223,16 @@ namespace Neurotec.ActivationWizardDotNetTrial
                 {
                     status = WindowsServices.QueryServiceStatus("Briradex");
                 }
-                while (status != WindowsServices.ServiceStatus.SERVICE_PAUSED &&
-                       status != WindowsServices.ServiceStatus.SERVICE_RUNNING &&
-                       status != WindowsServices.ServiceStatus.SERVICE_STOPPED);
+                while (status != WindowsServices.ServiceStatus.ServicePaused &&
+                       status != WindowsServices.ServiceStatus.ServiceRunning &&
+                       status != WindowsServices.ServiceStatus.ServiceStopped);
             }
             catch
             {
             }
 
             bool isPgRunning;
-            var runningPgsInfo = WindowsServices.GetRunningPgsInfo(out isPgRunning);
+            var runningPgsInfo = Diagnostics.GetRunningPgsInfo(out isPgRunning);
             UpdatePgsInfo(runningPgsInfo, isPgRunning);
         }
 
@@ -510,7 +510,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
                 Thread.Sleep(500);
                 status = WindowsServices.QueryServiceStatus(name);
             }
-            while(status != WindowsServices.ServiceStatus.SERVICE_STOPPED);
+            while(status != WindowsServices.ServiceStatus.ServiceStopped);
         }
 
         /// <summary>

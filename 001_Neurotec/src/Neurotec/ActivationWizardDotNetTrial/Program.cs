@@ -5,7 +5,6 @@ using System.Security.Principal;
 using System.Windows.Forms;
 using Neurotec.ExceptionHandling;
 using Neurotec.ActivationWizardDotNetTrial.Forms;
-using Neurotec.Licensing.Domain.Misc;
 using Neurotec.LicenseCommon;
 
 namespace Neurotec.ActivationWizardDotNetTrial
@@ -18,7 +17,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
         /// </summary>
         private static void CheckRequiredFiles()
         {
-            string dir = Neurotec.Licensing.Domain.Misc.Utilities.GetCurrentApplicationLocation();
+            string dir = Utilities.GetCurrentApplicationLocation();
             string[] files = new string[]
 			{
                 "pg.exe",
@@ -77,8 +76,8 @@ namespace Neurotec.ActivationWizardDotNetTrial
             }
             catch (Exception ex)
             {
-                Neurotec.Licensing.Domain.Misc.Utilities.ShowError(ex.Message);
-                Neurotec.Licensing.Domain.Misc.Utilities.ExitApplication();
+                Utilities.ShowError(ex.Message);
+                Utilities.ExitApplication();
                 return;
             }
             try
@@ -94,7 +93,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
             }
             catch (Exception ex)
             {
-                Neurotec.Licensing.Domain.Misc.Utilities.WriteToLog(String.Format("Failed to check for launched Activation Wizards! Reason: {0}", ex));
+                Utilities.WriteToLog(String.Format("Failed to check for launched Activation Wizards! Reason: {0}", ex));
             }
             // This stays true when the privilege check itself throws, so an unexpected error there
             // never blocks the wizard.
@@ -109,18 +108,18 @@ namespace Neurotec.ActivationWizardDotNetTrial
                     bool isVista = (Environment.OSVersion.Version >= new Version("6.0.0")) && (Environment.OSVersion.Platform == PlatformID.Win32NT);
                     if (isVista)
                     {
-                        Neurotec.Licensing.Domain.Misc.Utilities.ShowInformation(String.Format("{0} needs administrator rights to function.{1}Please run this program as administrator.", Neurotec.Licensing.Domain.Misc.Utilities.GetCurrentApplicationName(), Environment.NewLine));
+                        Utilities.ShowInformation(String.Format("{0} needs administrator rights to function.{1}Please run this program as administrator.", Utilities.GetCurrentApplicationName(), Environment.NewLine));
                         run = false;
                     }
                     else
                     {
-                        Neurotec.Licensing.Domain.Misc.Utilities.ShowInformation(String.Format("Some of {0} functionality will not be available.{1}You should run this program as administrator.", Neurotec.Licensing.Domain.Misc.Utilities.GetCurrentApplicationName(), Environment.NewLine));
+                        Utilities.ShowInformation(String.Format("Some of {0} functionality will not be available.{1}You should run this program as administrator.", Utilities.GetCurrentApplicationName(), Environment.NewLine));
                     }
                 }
             }
             catch (Exception ex)
             {
-                Neurotec.Licensing.Domain.Misc.Utilities.WriteToLog(String.Format("Failed to save check current user privileges! Reason: {0}", ex));
+                Utilities.WriteToLog(String.Format("Failed to save check current user privileges! Reason: {0}", ex));
             }
             if (run)
             {
@@ -130,7 +129,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
                 {
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
-                    Application.Run(new MainForm());
+                    Application.Run(new Forms.MainForm());
                 }
                 finally
                 {
@@ -140,8 +139,8 @@ namespace Neurotec.ActivationWizardDotNetTrial
                     }
                     catch (System.Exception ex)
                     {
-                        Neurotec.Licensing.Domain.Misc.Utilities.ShowError("Failed to save Activation Wizard settings!");
-                        Neurotec.Licensing.Domain.Misc.Utilities.WriteToLog(String.Format("Failed to save Activation Wizard settings! Reason: {0}", ex));
+                        Utilities.ShowError("Failed to save Activation Wizard settings!");
+                        Utilities.WriteToLog(String.Format("Failed to save Activation Wizard settings! Reason: {0}", ex));
                     }
                 }
             }

@@ -16,8 +16,6 @@ using System.Net.NetworkInformation;
 using Neurotec.ActivationWizardDotNet.Misc;
 using Neurotec.ActivationWizardDotNet.Misc.Entities;
 using System.Security.Cryptography.X509Certificates;
-using Neurotec.Licensing.Domain.Misc;
-using Neurotec.Licensing.Domain.Forms;
 using Neurotec.Licensing;
 using System.Drawing;
 using Neurotec.ActivationWizardDotNetTrial;

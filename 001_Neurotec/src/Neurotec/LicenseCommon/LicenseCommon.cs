@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Reflection;
 using System.Windows.Forms;
 using Neurotec.Licensing;
@@ -966,6 +968,28 @@ namespace Neurotec.LicenseCommon
 			{
 			}
 			return result;
+		}
+
+		public static IPAddress GetMyIp()
+		{
+			WebClient wc = new WebClient();
+			UTF8Encoding utf8 = new UTF8Encoding();
+			string requestHtml;
+
+			try
+			{
+				requestHtml = utf8.GetString(wc.DownloadData("http://www.whatismyip.com/automation/n09230945.asp"));
+			}
+			catch
+			{
+				return null;
+			}
+
+			// A reply that is not a bare address makes Parse throw, which GetIpInformation reports
+			// as a failure.
+			IPAddress ip = IPAddress.Parse(requestHtml);
+
+			return ip;
 		}
 
 		public static string[] GetAllFileNames(string baseDir, string pattern)

@@ -15,6 +15,11 @@ namespace Neurotec.LicenseCommon
         public List<string> Error { get; private set; }
 
         public ModuleInfo[] ModuleInfos { get; internal set; }
+        /// <summary>
+        /// Set only in the caller's own domain (unmanaged files); not carried across domains,
+        /// since Mono will not serialize the type even when the value is null.
+        /// </summary>
+        [field: NonSerialized]
         public FileVersionInfo FileVersionInfo { get; internal set; }
         public DateTime CreationTime { get; internal set; }
         public string AssemblyTitle { get; internal set; }

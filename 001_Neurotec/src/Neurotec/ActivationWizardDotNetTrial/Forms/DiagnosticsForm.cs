@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Neurotec.ActivationWizardDotNetTrial.Misc.Entities;
 using Neurotec.Gui;
-using Neurotec.Licensing.Domain.Misc;
 using Neurotec.LicenseCommon;
 using System.Drawing;
 

@@ -6,9 +6,7 @@ using System.Windows.Forms;
 using Neurotec.ActivationWizardDotNet.Misc.Entities;
 using Neurotec.Gui;
 using Neurotec.LicenseCommon;
-using Neurotec.LicenseCommon.WindowsServices;
-using Neurotec.Licensing.Domain.Misc;
-using Neurotec.Licensing.Domain.Tasks;
+using static Neurotec.LicenseCommon.WindowsServices;
 
 namespace Neurotec.ActivationWizardDotNetTrial.Forms
 {
