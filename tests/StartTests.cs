@@ -39,8 +39,7 @@ namespace Neurotec.Tests
 				WizardHost.Answer(form =>
 				{
 					shown = form is MainForm;
-					form.Close();
-					return shown;
+					return shown && WizardHost.Closed(form);
 				});
 				WizardHost.CallPrivate(WizardHost.ProgramType, "Main");
 				return shown;
@@ -67,7 +66,7 @@ namespace Neurotec.Tests
 				};
 				WizardHost.Answer(
 					box => (text = WizardHost.MessageText(box)) != null && WizardHost.Click(box, "OK"),
-					main => { main.Close(); return true; });
+					WizardHost.Closed);
 				Application.Run(form);
 				return text + "|" + File.ReadAllText(Directory.GetFiles(Utilities.LogPath.Replace('\\', '/'))[0]);
 			});

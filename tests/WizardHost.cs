@@ -169,13 +169,33 @@ namespace Neurotec.Tests
 			{
 				if (control is Button && control.Text.Replace("&", "") == text)
 				{
-					((Button)control).PerformClick();
-					return true;
+					return Clicked((Button)control);
 				}
 				if (Click(control, text))
 					return true;
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Clicks once the current step is answered, so that a window the click opens is left to
+		/// the next step.
+		/// </summary>
+		public static bool Clicked(Button button)
+		{
+			button.BeginInvoke((Action)button.PerformClick);
+			return true;
+		}
+
+		/// <summary>
+		/// Closes the form once it is the only window left open.
+		/// </summary>
+		public static bool Closed(Form form)
+		{
+			if (Application.OpenForms.Count > 1)
+				return false;
+			form.BeginInvoke((Action)form.Close);
+			return true;
 		}
 
 		public static T Field<T>(object owner, string name)
