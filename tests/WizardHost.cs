@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Neurotec.LicenseCommon;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,8 +12,8 @@ using Xunit;
 namespace Neurotec.Tests
 {
 	/// <summary>
-	/// Runs wizard code as the wizard's own exe would: in an application domain of its own, whose
-	/// entry assembly (this test program) lies beside the wizard's files. Each run starts with no
+	/// Runs wizard code as the wizard's own exe would: in an application domain whose entry
+	/// assembly (this test program) lies beside the wizard's files. Each run starts with no
 	/// settings, logs, pgd.conf or installed services.
 	/// </summary>
 	public sealed class WizardHost : MarshalByRefObject
@@ -24,57 +25,61 @@ namespace Neurotec.Tests
 		/// </summary>
 		public static readonly Type ProgramType = typeof(Neurotec.LicenseCommon.Utilities).Assembly.GetType("Neurotec.ActivationWizardDotNetTrial.Program");
 
+		/// <summary>
+		/// The host in the wizard's domain. One domain serves every run: Mono's Windows Forms
+		/// does not survive a second domain well.
+		/// </summary>
+		private static WizardHost _host;
+
 		public static T Run<T>(Func<T> action)
 		{
-			return Run(Folder, action);
+			foreach (string file in new[] { "ActivationWizardDotNetTrial.Settings.xml", "pgd.conf", "services.table" })
+				File.Delete(Path.Combine(Folder, file));
+			if (Directory.Exists(Path.Combine(Folder, "Logs")))
+				Directory.Delete(Path.Combine(Folder, "Logs"), true);
+			if (_host == null)
+			{
+				AppDomain domain = AppDomain.CreateDomain("wizard", null, new AppDomainSetup { ApplicationBase = Folder });
+				domain.ExecuteAssembly(typeof(WizardHost).Assembly.Location);
+				_host = (WizardHost)domain.CreateInstanceAndUnwrap(typeof(WizardHost).Assembly.FullName, typeof(WizardHost).FullName);
+			}
+			return (T)_host.Invoke(action);
 		}
 
 		/// <summary>
-		/// Runs from a copy of the install in a new folder, without the named file.
+		/// Runs with the named file of the install moved away.
 		/// </summary>
 		public static T RunWithout<T>(string missingFile, Func<T> action)
 		{
-			string folder = Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			foreach (string file in Directory.GetFiles(Folder))
-			{
-				if (Path.GetFileName(file) != missingFile)
-					File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-			}
+			string path = Path.Combine(Folder, missingFile);
+			File.Move(path, path + ".away");
 			try
 			{
-				return Run(folder, action);
+				return Run(action);
 			}
 			finally
 			{
-				Directory.Delete(folder, true);
+				File.Move(path + ".away", path);
 			}
 		}
 
-		private static T Run<T>(string folder, Func<T> action)
+		public override object InitializeLifetimeService()
 		{
-			foreach (string file in new[] { "ActivationWizardDotNetTrial.Settings.xml", "pgd.conf", "services.table" })
-				File.Delete(Path.Combine(folder, file));
-			if (Directory.Exists(Path.Combine(folder, "Logs")))
-				Directory.Delete(Path.Combine(folder, "Logs"), true);
-			string previousDirectory = Environment.CurrentDirectory;
-			Environment.CurrentDirectory = folder;
-			AppDomain domain = AppDomain.CreateDomain("wizard", null, new AppDomainSetup { ApplicationBase = folder });
-			try
-			{
-				domain.ExecuteAssembly(Path.Combine(folder, Path.GetFileName(typeof(WizardHost).Assembly.Location)));
-				WizardHost host = (WizardHost)domain.CreateInstanceAndUnwrap(typeof(WizardHost).Assembly.FullName, typeof(WizardHost).FullName);
-				return (T)host.Invoke(action);
-			}
-			finally
-			{
-				Environment.CurrentDirectory = previousDirectory;
-				AppDomain.Unload(domain);
-			}
+			return null;
 		}
 
+		/// <summary>
+		/// Runs the action in this domain with the settings made anew.
+		/// </summary>
 		public object Invoke(Delegate action)
 		{
+			typeof(Singleton<ProjectSettings>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			Failures.Clear();
+			// A window that an earlier run left behind (Mono keeps one closed during its Load)
+			// is not this run's.
+			_earlierForms.Clear();
+			foreach (Form form in Application.OpenForms)
+				_earlierForms.Add(form);
 			try
 			{
 				object result = action.DynamicInvoke();
@@ -100,7 +105,7 @@ namespace Neurotec.Tests
 		/// Answers the wizard's windows from a thread of its own while the calling thread runs
 		/// them. Each step is offered every visible window, on that window's thread, until it
 		/// takes one (returns true); then the next step is. After a minute without all steps
-		/// done, every window is closed and the run reports it.
+		/// done, the windows are closed and the run reports it.
 		/// </summary>
 		public static void Answer(params Func<Form, bool>[] steps)
 		{
@@ -117,16 +122,28 @@ namespace Neurotec.Tests
 						foreach (Form form in OpenForms())
 							open.Add(string.Format("{0} '{1}' {2}", form.GetType().Name, form.Text, MessageText(form)));
 						Failures.Add(string.Format("step {0} of {1} took none of these windows: {2}", step + 1, steps.Length, string.Join("; ", open)));
-						foreach (Form form in OpenForms())
-							form.BeginInvoke((Action)form.Close);
+						// Closing one window may open another (a message), so until none is left.
+						while (OpenForms().Length > 0)
+						{
+							foreach (Form form in OpenForms())
+								form.BeginInvoke((Action)form.Close);
+							Thread.Sleep(200);
+						}
 						return;
 					}
 					foreach (Form form in OpenForms())
 					{
-						if (form.IsHandleCreated && (bool)form.Invoke(steps[step], form))
+						try
 						{
-							step++;
-							break;
+							if (!form.IsDisposed && form.IsHandleCreated && (bool)form.Invoke(steps[step], form))
+							{
+								step++;
+								break;
+							}
+						}
+						catch (ObjectDisposedException)
+						{
+							// Closed while offered; the next round offers what is left.
 						}
 					}
 				}
@@ -139,13 +156,21 @@ namespace Neurotec.Tests
 		/// </summary>
 		public static readonly List<string> Failures = new List<string>();
 
+		private static readonly List<Form> _earlierForms = new List<Form>();
+
+		/// <summary>
+		/// This run's windows, newest first.
+		/// </summary>
 		private static Form[] OpenForms()
 		{
 			List<Form> forms = new List<Form>();
 			try
 			{
 				foreach (Form form in Application.OpenForms)
-					forms.Insert(0, form);
+				{
+					if (!_earlierForms.Contains(form))
+						forms.Insert(0, form);
+				}
 			}
 			catch (InvalidOperationException)
 			{
@@ -192,7 +217,7 @@ namespace Neurotec.Tests
 		/// </summary>
 		public static bool Closed(Form form)
 		{
-			if (Application.OpenForms.Count > 1)
+			if (OpenForms().Length > 1)
 				return false;
 			form.BeginInvoke((Action)form.Close);
 			return true;
