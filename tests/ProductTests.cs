@@ -58,14 +58,15 @@ namespace Neurotec.Tests
 		{
 			string message = WizardHost.Run(() =>
 			{
+				WizardHost.CatchUnhandled();
 				string text = null;
 				WizardHost.Answer(
 					form => form is ProductSelectionForm && Choose(form, "Cancel", "VeriFinger Standard SDK"),
 					form => (text = WizardHost.MessageText(form)) != null && WizardHost.Click(form, "OK"));
 				Application.Run(new MainForm());
-				return text + "|" + Singleton<ProjectSettings>.Instance.Products.Length;
+				return text + "|" + Singleton<ProjectSettings>.Instance.Products.Length + "|" + Utilities.ReadLog().Contains("Unhandled exception");
 			});
-			Assert.Equal("No products selected. Please retry ActivationWizard.|0", message);
+			Assert.Equal("No products selected. Please retry ActivationWizard.|0|False", message);
 		}
 
 		[Fact]
@@ -78,10 +79,10 @@ namespace Neurotec.Tests
 				ToolStripMenuItem menu = null;
 				WizardHost.Answer(
 					form => form is MainForm && (menu = WizardHost.Field<ToolStripMenuItem>(form, "trialProductsToolStripMenuItem")) != null
-						&& form.BeginInvoke((System.Action)menu.PerformClick) != null,
+						&& WizardHost.Later(form, menu.PerformClick),
 					form => form is ProductSelectionForm && Record(seen, Checked(form)) && Choose(form, "Cancel", "VeriEye Standard SDK"),
 					form => form is MainForm && form.Enabled && Record(seen, string.Join(";", Singleton<ProjectSettings>.Instance.Products)
-						+ ", service installed: " + WindowsServices.IsServiceInstalled("Briradex")) && form.BeginInvoke((System.Action)menu.PerformClick) != null,
+						+ ", service installed: " + WindowsServices.IsServiceInstalled("Briradex")) && WizardHost.Later(form, menu.PerformClick),
 					form => form is ProductSelectionForm && Choose(form, "OK", "VeriEye Standard SDK"),
 					form => form is MainForm && WizardHost.Field<Label>(form, "lblPgIsRunning").Text == "Running" && WizardHost.Closed(form));
 				Application.Run(new MainForm());

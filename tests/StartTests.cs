@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Neurotec.ExceptionHandling;
 using Neurotec.LicenseCommon;
 using Xunit;
 using MainForm = Neurotec.ActivationWizardDotNetTrial.Forms.MainForm;
@@ -53,7 +52,7 @@ namespace Neurotec.Tests
 		{
 			string shown = WizardHost.Run(() =>
 			{
-				new UnhandledException();
+				WizardHost.CatchUnhandled();
 				string text = null;
 				Form form = new Form();
 				bool thrown = false;

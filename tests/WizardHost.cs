@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -33,17 +34,61 @@ namespace Neurotec.Tests
 
 		public static T Run<T>(Func<T> action)
 		{
+			return (T)Run(action, null);
+		}
+
+		/// <summary>
+		/// Runs the action with an argument, since the action itself crosses to the wizard's
+		/// domain and so may capture nothing.
+		/// </summary>
+		public static T Run<TArgument, T>(TArgument argument, Func<TArgument, T> action)
+		{
+			return (T)Run(action, argument);
+		}
+
+		private static void Clean()
+		{
 			foreach (string file in new[] { "ActivationWizardDotNetTrial.Settings.xml", "pgd.conf", "services.table" })
 				File.Delete(Path.Combine(Folder, file));
 			if (Directory.Exists(Path.Combine(Folder, "Logs")))
 				Directory.Delete(Path.Combine(Folder, "Logs"), true);
+		}
+
+		/// <summary>
+		/// Runs this test program as a process of its own with the arguments, which Program.Main
+		/// hands on, and gives what it wrote. For what makes application domains itself, which
+		/// needs the install's folder as its default domain's.
+		/// </summary>
+		public static string RunProcess(params string[] arguments)
+		{
+			Clean();
+			ProcessStartInfo start = new ProcessStartInfo("mono", string.Format("\"{0}\" {1}", typeof(WizardHost).Assembly.Location, string.Join(" ", arguments)))
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				WorkingDirectory = Folder,
+			};
+			using (Process process = Process.Start(start))
+			{
+				System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				Assert.True(process.ExitCode == 0, error.Result);
+				return output;
+			}
+		}
+
+		private static object Run(Delegate action, object argument)
+		{
+			Clean();
 			if (_host == null)
 			{
 				AppDomain domain = AppDomain.CreateDomain("wizard", null, new AppDomainSetup { ApplicationBase = Folder });
 				domain.ExecuteAssembly(typeof(WizardHost).Assembly.Location);
 				_host = (WizardHost)domain.CreateInstanceAndUnwrap(typeof(WizardHost).Assembly.FullName, typeof(WizardHost).FullName);
 			}
-			return (T)_host.Invoke(action);
+			return _host.Invoke(action, argument);
 		}
 
 		/// <summary>
@@ -63,6 +108,21 @@ namespace Neurotec.Tests
 			}
 		}
 
+		private static readonly System.Collections.Concurrent.BlockingCollection<Action> _runs = StartRunThread();
+
+		private static System.Collections.Concurrent.BlockingCollection<Action> StartRunThread()
+		{
+			System.Collections.Concurrent.BlockingCollection<Action> runs = new System.Collections.Concurrent.BlockingCollection<Action>();
+			Thread thread = new Thread(() =>
+			{
+				foreach (Action run in runs.GetConsumingEnumerable())
+					run();
+			}) { IsBackground = true };
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+			return runs;
+		}
+
 		public override object InitializeLifetimeService()
 		{
 			return null;
@@ -71,7 +131,7 @@ namespace Neurotec.Tests
 		/// <summary>
 		/// Runs the action in this domain with the settings made anew.
 		/// </summary>
-		public object Invoke(Delegate action)
+		public object Invoke(Delegate action, object argument)
 		{
 			typeof(Singleton<ProjectSettings>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			Failures.Clear();
@@ -80,18 +140,31 @@ namespace Neurotec.Tests
 			_earlierForms.Clear();
 			foreach (Form form in Application.OpenForms)
 				_earlierForms.Add(form);
-			try
+			// Every run has the same thread: Mono's Windows Forms posts its background workers'
+			// results to the first thread that showed a window.
+			object result = null;
+			Exception error = null;
+			using (ManualResetEvent done = new ManualResetEvent(false))
 			{
-				object result = action.DynamicInvoke();
-				if (Failures.Count > 0)
-					throw new InvalidOperationException(string.Join(Environment.NewLine, Failures));
-				return result;
+				_runs.Add(() =>
+				{
+					try
+					{
+						result = action.Method.GetParameters().Length == 0 ? action.DynamicInvoke() : action.DynamicInvoke(argument);
+					}
+					catch (TargetInvocationException e)
+					{
+						error = e.InnerException;
+					}
+					done.Set();
+				});
+				done.WaitOne();
 			}
-			catch (TargetInvocationException e)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-				throw;
-			}
+			if (error != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+			if (Failures.Count > 0)
+				throw new InvalidOperationException(string.Join(Environment.NewLine, Failures));
+			return result;
 		}
 
 		public static string ReadFile(string name)
@@ -126,7 +199,7 @@ namespace Neurotec.Tests
 						while (OpenForms().Length > 0)
 						{
 							foreach (Form form in OpenForms())
-								form.BeginInvoke((Action)form.Close);
+								Later(form, form.Close);
 							Thread.Sleep(200);
 						}
 						return;
@@ -145,10 +218,27 @@ namespace Neurotec.Tests
 						{
 							// Closed while offered; the next round offers what is left.
 						}
+						catch (Exception e)
+						{
+							Failures.Add(string.Format("step {0} of {1} failed: {2}", step + 1, steps.Length, e));
+							deadline = DateTime.MinValue;
+						}
 					}
 				}
 			}) { IsBackground = true };
 			thread.Start();
+		}
+
+		private static bool _catchesUnhandled;
+
+		/// <summary>
+		/// Shows and logs uncaught exceptions as the wizard's Main has them, once for the domain.
+		/// </summary>
+		public static void CatchUnhandled()
+		{
+			if (!_catchesUnhandled)
+				new Neurotec.ExceptionHandling.UnhandledException();
+			_catchesUnhandled = true;
 		}
 
 		/// <summary>
@@ -208,8 +298,7 @@ namespace Neurotec.Tests
 		/// </summary>
 		public static bool Clicked(Button button)
 		{
-			button.BeginInvoke((Action)button.PerformClick);
-			return true;
+			return Later(button, button.PerformClick);
 		}
 
 		/// <summary>
@@ -219,13 +308,35 @@ namespace Neurotec.Tests
 		{
 			if (OpenForms().Length > 1)
 				return false;
-			form.BeginInvoke((Action)form.Close);
+			return Later(form, form.Close);
+		}
+
+		/// <summary>
+		/// Does the action on the control's thread once the current step is answered, unless the
+		/// control is gone by then.
+		/// </summary>
+		public static bool Later(Control control, Action action)
+		{
+			control.BeginInvoke((Action)(() =>
+			{
+				if (!control.IsDisposed)
+					action();
+			}));
 			return true;
 		}
 
+		/// <summary>
+		/// A private field of the owner's class or of a class it derives from.
+		/// </summary>
 		public static T Field<T>(object owner, string name)
 		{
-			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+			for (Type type = owner.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+				if (field != null)
+					return (T)field.GetValue(owner);
+			}
+			throw new MissingFieldException(owner.GetType().Name, name);
 		}
 
 		public static object CallPrivate(Type type, string name, params object[] args)
@@ -240,10 +351,13 @@ namespace Neurotec.Tests
 	{
 		/// <summary>
 		/// The entry point that WizardHost runs, so that the wizard finds its install beside this
-		/// program.
+		/// program: with no arguments in its domain, with a report test's arguments as a process.
 		/// </summary>
-		public static void Main()
+		[STAThread]
+		public static void Main(string[] args)
 		{
+			if (args.Length == 2)
+				Console.Write(DiagnosticsTests.Generate(args[0], int.Parse(args[1])));
 		}
 	}
 }

@@ -45,9 +45,8 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 // An existing file at the chosen path is overwritten.
                 StreamWriter writer = new StreamWriter(saveFileDialog.FileName);
                 string txt = rtbCompInf.Text;
-                // Same \n expansion as for the clipboard, so the saved file has Windows line
-                // breaks.
-                txt = txt.Replace("\n", Environment.NewLine);
+                // Each \n becomes a Windows line break, whatever the platform's own.
+                txt = txt.Replace("\n", "\r\n");
                 writer.Write(txt);
                 writer.Close();
                 Utilities.ShowInformation("File saved. Please email this file to Briradex or your distributor.");

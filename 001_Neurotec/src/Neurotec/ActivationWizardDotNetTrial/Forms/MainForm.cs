@@ -99,6 +99,8 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 {
                     Utilities.ShowError("No products selected. Please retry ActivationWizard.");
                     Close();
+                    // A closed form cannot be shown again.
+                    return;
                 }
             }
             Show();
