@@ -12,7 +12,12 @@ namespace Neurotec.Tests
 	{
 		private static string Describe(ProjectSettings settings)
 		{
-			return string.Format("{0} {1}:{2} {3}/{4}", settings.UseProxy, settings.ProxyAddress, settings.ProxyPort, settings.ProxyUsername, settings.ProxyPassword);
+			return Describe(settings.UseProxy, settings.ProxyAddress, settings.ProxyPort, settings.ProxyUsername, settings.ProxyPassword);
+		}
+
+		private static string Describe(bool enabled, string address, int port, string username, string password)
+		{
+			return string.Format("{0} {1}:{2} {3}/{4}", enabled, address, port, username, password);
 		}
 
 		private static bool Open(Form main, string menuItem)
@@ -57,7 +62,7 @@ namespace Neurotec.Tests
 		/// </summary>
 		private static bool Fill(string[] values, int index, ConnectionSettingsForm dialog)
 		{
-			values[index] = string.Format("{0} {1}:{2} {3}/{4}", dialog.ProxyEnabled, dialog.ProxyAddress, dialog.ProxyPort, dialog.ProxyUsername, dialog.ProxyPassword);
+			values[index] = Describe(dialog.ProxyEnabled, dialog.ProxyAddress, dialog.ProxyPort, dialog.ProxyUsername, dialog.ProxyPassword);
 			dialog.ProxyEnabled = true;
 			dialog.ProxyAddress = "proxy.local";
 			dialog.ProxyPort = 3128;
