@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Neurotec.ActivationWizardDotNetTrial.Forms;
 using Neurotec.LicenseCommon;
@@ -17,7 +18,7 @@ namespace Neurotec.Tests
 		public static string Generate(string checkActivation, int proxyPort)
 		{
 			ProjectSettings settings = Singleton<ProjectSettings>.Instance;
-			settings.Products = new[] { "VeriFinger Standard SDK" };
+			settings.Products = new[] { "VeriFinger Standard SDK", "SentiSight SDK" };
 			settings.UseProxy = proxyPort > 0;
 			settings.ProxyAddress = "127.0.0.1";
 			settings.ProxyPort = proxyPort;
@@ -61,7 +62,11 @@ namespace Neurotec.Tests
 			using (TrialServer server = new TrialServer(0, log))
 			{
 				string report = WizardHost.RunProcess("Yes", server.Port.ToString());
-				Assert.Contains(string.Format("License for Fingerprint Extractor is obtained: False{0}License for Fingerprint Matcher is obtained: False{0}{0}Finished obtain", Environment.NewLine), report);
+				Assert.Contains(string.Format("License for SentiSight is obtained: False{0}License for Fingerprint Extractor is obtained: False{0}"
+					+ "License for Fingerprint Matcher is obtained: False{0}{0}Finished obtain", Environment.NewLine), report);
+				// The SDK's own assemblies report their native modules, which nothing activates.
+				foreach (string assembly in new[] { "Neurotec.dll", "Neurotec.Licensing.dll" })
+					Assert.Matches(" " + Regex.Escape(assembly) + @", Managed: True\n\s+NLibraryInfo Activated: No\n", report);
 				Assert.Contains("Component information for: " + WizardHost.Folder, report);
 				Assert.Contains("Proxy trial server test: Failed (Details: Failed to initialize connection to the trial server." + Environment.NewLine
 					+ "Details: The remote server returned an error: (403) Forbidden.)", report);

@@ -95,8 +95,8 @@ namespace Neurotec.Tests
 		[Fact]
 		public void ChosenProductsNeedTheirLicencesFromTheLibrarysCatalogue()
 		{
-			NLicenseNameList licences = ProductList.GetLicenses(ProductList.GetComponents(new[] { "VeriFinger Standard SDK" }));
-			Assert.Equal(new[] { "SingleComputerLicense:FingerprintExtractor", "SingleComputerLicense:FingerprintMatcher" },
+			NLicenseNameList licences = ProductList.GetLicenses(ProductList.GetComponents(new[] { "VeriFinger Standard SDK", "SentiSight SDK" }));
+			Assert.Equal(new[] { "SingleComputerLicense:SentiSight", "SingleComputerLicense:FingerprintExtractor", "SingleComputerLicense:FingerprintMatcher" },
 				licences.Select(licence => licence.ObtainName).ToArray());
 
 			// Every licence type that the library supports is listed; a concurrent one is obtained

@@ -1,5 +1,5 @@
 // Stand-in for NResult, NCore and NBuffer of the vendor SDK's managed core (Neurotec.dll):
-// result checks and UTF-16 string buffers handed to native calls.
+// result checks, UTF-16 string buffers handed to native calls and the core's native module.
 using System;
 using System.Runtime.InteropServices;
 using Neurotec.IO;
@@ -30,6 +30,14 @@ namespace Neurotec
 
 	public static class NCore
 	{
+		[DllImport("NCore", EntryPoint = "NCoreModuleOf")]
+		private static extern IntPtr NCoreModuleOf();
+
+		/// <summary>
+		/// The native core module, as the native library describes it.
+		/// </summary>
+		public static readonly NModule NativeModule = NModule.FromHandle(NCoreModuleOf());
+
 		/// <summary>
 		/// An empty buffer with room for length characters and the terminating zero.
 		/// </summary>

@@ -3,8 +3,8 @@
  * It exports the entry points that Neurotec.LicenseManager.dll imports and holds a small
  * product table. No dongle is attached here, so no dongle is ever found and licence counts
  * are 0; serial and licence generation and licence data are refused, so no key is ever made.
- * The build also places it as NCore.dll (it exports NObjectFree for the Neurotec.dll stand-in)
- * and as NLicensing.dll.
+ * The build also places it as NCore.dll (it exports NObjectFree and NCoreModuleOf for the
+ * Neurotec.dll stand-in) and as NLicensing.dll (NLicensingModuleOf, for Neurotec.Licensing.dll).
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -49,6 +49,10 @@ static const Product Products[] =
 	{ 18, "VoiceClient", "Voice Client" },
 	{ 19, "VoiceMatcher", "Voice Matcher" },
 	{ 20, "Server", "Server" },
+	{ 21, "SentiSight", "SentiSight" },
+	{ 22, "VeriFinger", "VeriFinger" },
+	{ 23, "VeriLookSurveillance", "VeriLook Surveillance" },
+	{ 24, "Cluster", "Cluster" },
 };
 
 #define PRODUCT_COUNT ((int)(sizeof(Products) / sizeof(Products[0])))
@@ -113,21 +117,42 @@ static int GetProductName(uint32_t productId, int licenseType, NChar *value, int
 	return PutString(product->longName, licenseType == Concurrent ? " Concurrent" : NULL, value, valueSize);
 }
 
-int NLicManGetInfo(LibraryInfo *info)
+static void FillInfo(LibraryInfo *info, const char *title, const char *activated)
 {
-	if (!info)
-		return N_E_ARGUMENT;
 	info->versionMajor = 4;
 	info->versionMinor = 1;
 	info->versionBuild = 0;
 	info->versionRevision = 0;
-	PutString("License Manager stand-in", NULL, info->title, INFO_STRING_LENGTH);
+	PutString(title, NULL, info->title, INFO_STRING_LENGTH);
 	PutString("Licensing Tools stand-in", NULL, info->product, INFO_STRING_LENGTH);
 	PutString("Briradex", NULL, info->company, INFO_STRING_LENGTH);
 	PutString("Copyright (C) Briradex", NULL, info->copyright, INFO_STRING_LENGTH);
 	info->options = 0;
-	info->activated[0] = 0;
+	PutString(activated, NULL, info->activated, INFO_STRING_LENGTH);
+}
+
+int NLicManGetInfo(LibraryInfo *info)
+{
+	if (!info)
+		return N_E_ARGUMENT;
+	FillInfo(info, "License Manager stand-in", "");
 	return N_OK;
+}
+
+/* The modules that the NativeModule fields of the Neurotec.dll and Neurotec.Licensing.dll
+ * stand-ins describe. No licence is ever obtained here, so neither is activated. */
+static LibraryInfo CoreModule, LicensingModule;
+
+const LibraryInfo *NCoreModuleOf(void)
+{
+	FillInfo(&CoreModule, "Core stand-in", "No");
+	return &CoreModule;
+}
+
+const LibraryInfo *NLicensingModuleOf(void)
+{
+	FillInfo(&LicensingModule, "Licensing stand-in", "No");
+	return &LicensingModule;
 }
 
 int NLicManGenerateSerial(uint32_t productId, int32_t serialNumber, int32_t *distributorId, NChar *value, int snBufLength)
