@@ -122,5 +122,53 @@ namespace Neurotec.Tests
 				Assert.EndsWith(" refused: GET http://licensing-server.example/cgi-bin/stats.cgi HTTP/1.1" + Environment.NewLine, log.ToString());
 			}
 		}
+
+		[Fact]
+		public void RefreshingGoesOnAfterTheDiagnosticsWindowClosesMidPass()
+		{
+			// A proxy that holds each request for two seconds, so the refresh is mid-pass.
+			System.Net.Sockets.TcpListener proxy = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			proxy.Start();
+			new System.Threading.Thread(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						System.Net.Sockets.TcpClient client = proxy.AcceptTcpClient();
+						System.Threading.Thread.Sleep(2000);
+						client.Close();
+					}
+				}
+				catch (System.Net.Sockets.SocketException)
+				{
+					// Stopped.
+				}
+			}) { IsBackground = true }.Start();
+			try
+			{
+				string status = WizardHost.Run(((System.Net.IPEndPoint)proxy.LocalEndpoint).Port, port =>
+				{
+					ProjectSettings settings = Singleton<ProjectSettings>.Instance;
+					settings.Products = new[] { "VeriFinger Standard SDK" };
+					settings.UseProxy = true;
+					settings.ProxyAddress = "127.0.0.1";
+					settings.ProxyPort = port;
+					DateTime closed = DateTime.MaxValue;
+					string text = null;
+					WizardHost.Answer(
+						main => main is MainForm && WizardHost.Field<ToolStripStatusLabel>(main, "tslblStatus").Text == "Refreshing ... " && Open(main, "generateDiagnosticsInformationToolStripMenuItem"),
+						dialog => dialog is DiagnosticsForm && (closed = DateTime.Now) != DateTime.MinValue && WizardHost.Later(dialog, dialog.Close),
+						main => main is MainForm && DateTime.Now > closed.AddSeconds(4) && (text = WizardHost.Field<ToolStripStatusLabel>(main, "tslblStatus").Text) != null && WizardHost.Closed(main));
+					Application.Run(new MainForm());
+					return text;
+				});
+				Assert.StartsWith("Refreshing", status);
+			}
+			finally
+			{
+				proxy.Stop();
+			}
+		}
 	}
 }

@@ -397,9 +397,9 @@ namespace Neurotec.ActivationWizardDotNetTrial
                 return;
             }
 
-            // Pumps the message loop while the worker is still finishing, so the worker's Invoke
+            // Pumps the message loop until the worker has finished, so the worker's Invoke
             // calls back to the UI thread can complete.
-            if (bwTrialUpdater.IsBusy)
+            while (bwTrialUpdater.IsBusy)
                 Application.DoEvents();
         }
 

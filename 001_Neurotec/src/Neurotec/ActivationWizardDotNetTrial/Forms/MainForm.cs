@@ -477,7 +477,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                                     bwPgUpdater_DoWork);
         }
         /// <summary>
-        /// Runs on the UI thread through Invoke. While the worker is still busy it pumps pending
+        /// Runs on the UI thread through Invoke. Until the worker has ended it pumps pending
         /// messages, which lets the worker's own Invoke calls finish so it can see the cancel
         /// request.
         /// </summary>
@@ -488,7 +488,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 Invoke(new DoWorkEventHandler(DoSuspendBackgroundRefreshing), new object[] { sender, e });
                 return;
             }
-            if (bwTrialUpdater.IsBusy)
+            while (bwTrialUpdater.IsBusy)
             {
                 Application.DoEvents();
             }
