@@ -53,8 +53,8 @@ namespace Neurotec.Tests
 			Assert.Equal("False old.proxy:8080 olduser/oldpass", seen[1]);
 			Assert.Equal("True proxy.local:3128 user/secret", seen[2]);
 			string stored = WizardHost.ReadFile("ActivationWizardDotNetTrial.Settings.xml");
-			Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("secret")), stored);
-			Assert.DoesNotContain("\"secret\"", stored);
+			Assert.DoesNotContain(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("secret")), stored);
+			Assert.DoesNotContain("secret", stored);
 		}
 
 		/// <summary>

@@ -1,3 +1,6 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
 using Neurotec.LicenseCommon;
 
 namespace Neurotec
@@ -234,13 +237,21 @@ namespace Neurotec
         {
             get
             {
-                // Stored Base64-encoded, which is an encoding and not encryption.
+                // Stored encrypted for the current Windows user. A value that does not decrypt is
+                // the plain Base64 that settings files of earlier versions hold.
                 string encoded = _props.GetProperty("ProxyPassword", DefaultProxyPassword);
-                return Diagnostics.DecodeBase64(encoded);
+                try
+                {
+                    return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(encoded), null, DataProtectionScope.CurrentUser));
+                }
+                catch (CryptographicException)
+                {
+                    return Diagnostics.DecodeBase64(encoded);
+                }
             }
             set
             {
-                _props.SetProperty("ProxyPassword", Diagnostics.EncodeBase64(value));
+                _props.SetProperty("ProxyPassword", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, DataProtectionScope.CurrentUser)));
             }
         }
 

@@ -167,12 +167,21 @@ namespace Neurotec.ActivationWizardDotNetTrial
 		{
 			get
 			{
-				// The value is stored as Base64 text and decoded on read.
-				return Neurotec.LicenseCommon.Diagnostics.DecodeBase64(_props.GetProperty("ProxyPassword", DefaultProxyPassword));
+				// The value is stored encrypted for the current Windows user; one that does not
+				// decrypt is the plain Base64 of earlier versions.
+				string encoded = _props.GetProperty("ProxyPassword", DefaultProxyPassword);
+				try
+				{
+					return Encoding.UTF8.GetString(System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(encoded), null, System.Security.Cryptography.DataProtectionScope.CurrentUser));
+				}
+				catch (System.Security.Cryptography.CryptographicException)
+				{
+					return Neurotec.LicenseCommon.Diagnostics.DecodeBase64(encoded);
+				}
 			}
 			set
 			{
-                _props.SetProperty("ProxyPassword", Neurotec.LicenseCommon.Diagnostics.EncodeBase64(value));
+                _props.SetProperty("ProxyPassword", Convert.ToBase64String(System.Security.Cryptography.ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, System.Security.Cryptography.DataProtectionScope.CurrentUser)));
 			}
 		}
 
