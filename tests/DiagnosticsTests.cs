@@ -144,6 +144,13 @@ namespace Neurotec.Tests
 			Assert.Contains("value=\"/opt/product;" + result[1].Substring("/opt/product;".Length) + ";\"", WizardHost.ReadFile("ActivationWizardDotNetTrial.Settings.xml"));
 		}
 
+		[Fact]
+		public void InstalledRuntimesCompareTheVersionsAsNumbers()
+		{
+			Assert.True((bool)WizardHost.CallPrivate(typeof(Diagnostics), "CheckRuntimeVersion", "x86_Microsoft.VC80.CRT_1fc8b3b9a1e18e3b_8.0.50727.4053_x-ww_e6967989"));
+			Assert.False((bool)WizardHost.CallPrivate(typeof(Diagnostics), "CheckRuntimeVersion", "x86_Microsoft.VC80.CRT_1fc8b3b9a1e18e3b_8.0.50727.42_x-ww_0de06acd"));
+		}
+
 		private static bool Select(Form form, int index)
 		{
 			WizardHost.Field<ComboBox>(form, "cbFolders").SelectedIndex = index;

@@ -22,8 +22,8 @@ namespace Neurotec.LicenseCommon
         private static string CRLF = Environment.NewLine;
         private const int MaxFileSize = 32000;
         /// <summary>
-        /// Lowest accepted side-by-side CRT version; CheckRuntimeVersion compares against it as a
-        /// string, not numerically.
+        /// Lowest accepted side-by-side CRT version; CheckRuntimeVersion compares against it
+        /// numerically, part by part.
         /// </summary>
         private const string RuntimeVersion = "8.0.50727.762";
         private static NLicenseNameList _licenseToObtain = new NLicenseNameList();
@@ -88,10 +88,8 @@ namespace Neurotec.LicenseCommon
                 pos = str.IndexOf('_', pos + 1);
                 int crtend = str.IndexOf('_', pos + 1);
                 string version = str.Substring(pos + 1, crtend - (pos + 1));
-                // Ordinal-style string comparison, so "10.0..." sorts below "8.0..." and "9.0..."
-                // above it; this only works while the compared versions have the same digit
-                // layout.
-                if (version.CompareTo(RuntimeVersion) >= 0)
+                // Compared part by part as numbers, so build 4053 ranks above build 762.
+                if (new Version(version).CompareTo(new Version(RuntimeVersion)) >= 0)
                 {
                     return true;
                 }
@@ -849,10 +847,10 @@ namespace Neurotec.LicenseCommon
                 {
                     p.Start();
                     read = p.StandardOutput;
-                    // Waits before reading; an output larger than the pipe buffer would block the
-                    // child and this wait.
-                    p.WaitForExit();
+                    // Reads before waiting, so an output larger than the pipe buffer cannot block
+                    // the child and this wait.
                     sb.AppendLine(read.ReadToEnd());
+                    p.WaitForExit();
                 }
                 finally
                 {

@@ -40,7 +40,7 @@ namespace Neurotec.LicenseCommon
 		private const int MaxFileSize = 32000;
 		/// <summary>
 		/// Minimum Visual C++ 8.0 runtime version accepted by CheckRuntimeVersion. It is compared
-		/// as text against part of a WinSxS folder name.
+		/// as a version against part of a WinSxS folder name.
 		/// </summary>
 		private const string RuntimeVersion = "8.0.50727.762";
 		private const string NotApplicable = "N/A";
@@ -172,7 +172,7 @@ namespace Neurotec.LicenseCommon
 				firstIndex = str.IndexOf( '_', firstIndex + 1 );
 				int secondIndex = str.IndexOf( '_', firstIndex + 1 );
 				string version = str.Substring( firstIndex + 1, secondIndex - ( firstIndex + 1 ) );
-				return ( version.CompareTo( RuntimeVersion ) >= 0 );
+				return ( new Version( version ).CompareTo( new Version( RuntimeVersion ) ) >= 0 );
 			}
 			catch
 			{
@@ -346,13 +346,14 @@ namespace Neurotec.LicenseCommon
 		/// <returns>Result, error message or Bad data received. HTML text:\n Html code.</returns>
 		public static string TestTrialServerSockets()
 		{
+			Socket socket = null;
 			try
 			{
 				// Receive buffer of 10,000 bytes.
 				byte[] bytes = new byte[10 * 1000];
 
 				// Create a TCP/IP  socket.
-				Socket socket = new Socket( AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp ) {SendTimeout = 5000, ReceiveTimeout = 5000};
+				socket = new Socket( AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp ) {SendTimeout = 5000, ReceiveTimeout = 5000};
 
 				// Connect the socket to the remote endpoint. Catch any errors.
 				socket.Connect( "licensing-server.example", 80 );
@@ -369,7 +370,6 @@ namespace Neurotec.LicenseCommon
 				{
 					bytesRec += socket.Receive( bytes, bytesRec, 10 * 1000 - bytesRec, SocketFlags.None );
 				}
-				socket.Close();
 
 				// Receive can return zeroes in the string and cause the ASCII to truncate
 				for ( int i = 0; i < bytesRec; i++ )
@@ -394,6 +394,11 @@ namespace Neurotec.LicenseCommon
 			catch ( Exception e )
 			{
 				return ( e.Message );
+			}
+			finally
+			{
+				if ( socket != null )
+					socket.Close();
 			}
 		}
 
@@ -430,14 +435,18 @@ namespace Neurotec.LicenseCommon
 						break;
 					read += count;
 				}
-				client.Close();
-				// The first 6 bytes of the reply are left out of the returned text.
-				string retString = Encoding.ASCII.GetString( bytes, 6, bytes.Length - 6 );
+				// The first 6 bytes of the reply are left out of the returned text, which ends
+				// with the last byte received.
+				string retString = Encoding.ASCII.GetString( bytes, 6, Math.Max( read - 6, 0 ) );
 				return ( retString );
 			}
 			catch ( Exception e )
 			{
 				return ( string.Format( "Error: {0}", e.Message ) );
+			}
+			finally
+			{
+				client.Close();
 			}
 		}
 
@@ -940,8 +949,8 @@ namespace Neurotec.LicenseCommon
                 {
                     process.Start();
                     reader = process.StandardOutput;
-                    process.WaitForExit();
                     stringBuilder.AppendLine( reader.ReadToEnd() );
+                    process.WaitForExit();
                 }
                 finally
                 {

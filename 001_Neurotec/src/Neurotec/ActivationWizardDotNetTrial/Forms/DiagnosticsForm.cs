@@ -134,9 +134,9 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 Diagnostics.DoBold(rtbCompInf, "PG stopped", Color.Green);
                 Diagnostics.DoBold(rtbCompInf, "pgd.log file not found!", Color.Red); 
             }        
-            catch (Exception)
+            catch (Exception ex)
             {
-                Utilities.ShowError(string.Format("Failed to generate diagnostic information.{0}Reason: {0}", separator));
+                Utilities.ShowError(string.Format("Failed to generate diagnostic information.{0}Reason: {1}", separator, ex.Message));
             }
         }
 
