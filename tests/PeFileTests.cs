@@ -90,5 +90,11 @@ namespace Neurotec.Tests
 				Directory.Delete(folder, true);
 			}
 		}
+
+		[Fact]
+		public void ManagedLibraryWithANativeModuleIsFoundWithoutLoadingIt()
+		{
+			Assert.Equal("True", WizardHost.RunProcess("Neurotec.dll"));
+		}
 	}
 }

@@ -351,13 +351,16 @@ namespace Neurotec.Tests
 	{
 		/// <summary>
 		/// The entry point that WizardHost runs, so that the wizard finds its install beside this
-		/// program: with no arguments in its domain, with a report test's arguments as a process.
+		/// program: with no arguments in its domain, with a report test's arguments or a library
+		/// to inspect as a process.
 		/// </summary>
 		[STAThread]
 		public static void Main(string[] args)
 		{
 			if (args.Length == 2)
 				Console.Write(DiagnosticsTests.Generate(args[0], int.Parse(args[1])));
+			if (args.Length == 1)
+				Console.Write(NDllOperations.GetInfoFunctionExists(Path.Combine(WizardHost.Folder, args[0]), NDllType.Managed));
 		}
 	}
 }

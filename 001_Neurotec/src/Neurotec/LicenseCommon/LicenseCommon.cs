@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Reflection;
@@ -27,8 +28,10 @@ namespace Neurotec.LicenseCommon
 
 		public static bool IsDll64(string fileName)
 		{
-			PeFile file = new PeFile(fileName);
-			return file.IsPe32Plus();
+			using (PeFile file = new PeFile(fileName))
+			{
+				return file.IsPe32Plus();
+			}
 		}
 
 		private static bool IsAboveVista()
@@ -243,12 +246,14 @@ namespace Neurotec.LicenseCommon
 				{
 					try
 					{
-						if (ty.GetCustomAttributes(typeof(ObsoleteAttribute), false).Length == 0)
+						// Reflection-only types give their attributes only as CustomAttributeData, and
+						// their types are matched by name.
+						if (!CustomAttributeData.GetCustomAttributes(ty).Any(a => a.Constructor.DeclaringType.FullName == typeof(ObsoleteAttribute).FullName))
 						{
 							FieldInfo fi = ty.GetField("NativeModule");
-							if ((fi != null) && fi.IsStatic && fi.IsPublic && (fi.GetCustomAttributes(typeof(ObsoleteAttribute), false).Length == 0))
+							if ((fi != null) && fi.IsStatic && fi.IsPublic && !CustomAttributeData.GetCustomAttributes(fi).Any(a => a.Constructor.DeclaringType.FullName == typeof(ObsoleteAttribute).FullName))
 							{
-								if (fi.FieldType == typeof(NModule))
+								if (fi.FieldType.FullName == typeof(NModule).FullName)
 								{
 									ds.Add(fi);
 								}
@@ -448,7 +453,7 @@ namespace Neurotec.LicenseCommon
 			AppDomain.CurrentDomain.SetData("Path", path);
 			if (reflectionOnly || IsDll64(path))
 			{
-				AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(appDomain_ReflectionOnlyAssemblyResolve);
+				AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += new ResolveEventHandler(appDomain_ReflectionOnlyAssemblyResolve);
 			}
 			else
 			{
@@ -751,11 +756,12 @@ namespace Neurotec.LicenseCommon
 
 		private static string[] GetDllExports(string path, ref bool is64Bits)
 		{
-			PeFile file = new PeFile(path);
-			string[] names = file.GetExportedNames();
-			is64Bits = file.IsPe32Plus();
-			file.Dispose();
-			return names;
+			using (PeFile file = new PeFile(path))
+			{
+				string[] names = file.GetExportedNames();
+				is64Bits = file.IsPe32Plus();
+				return names;
+			}
 		}
 		#endregion
 
