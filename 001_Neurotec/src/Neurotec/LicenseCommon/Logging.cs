@@ -83,15 +83,19 @@ namespace Neurotec.LicenseCommon
 
             try
             {
-                MailMessage mail = new MailMessage { From = new MailAddress(srcEmail) };
-                foreach (string dstEmail in dstEmails)
+                using (MailMessage mail = new MailMessage { From = new MailAddress(srcEmail) })
                 {
-                    mail.To.Add(new MailAddress(dstEmail));
+                    foreach (string dstEmail in dstEmails)
+                    {
+                        mail.To.Add(new MailAddress(dstEmail));
+                    }
+                    mail.Subject = subject;
+                    mail.Body = text;
+                    using (SmtpClient client = new SmtpClient(smtp))
+                    {
+                        client.Send(mail);
+                    }
                 }
-                mail.Subject = subject;
-                mail.Body = text;
-                SmtpClient client = new SmtpClient(smtp);
-                client.Send(mail);
             }
             catch (Exception ex)
             {
