@@ -59,9 +59,11 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
 
 		private void copyText()
 		{
-			// Before a report is generated the text is empty, and Clipboard.SetText throws for an
-			// empty string.
+			// Before a report is generated the text is empty; nothing is copied then, since
+			// Clipboard.SetText throws for an empty string.
 			string stringToSave = this.rtbCompInf.Text.Replace("\n", Environment.NewLine);
+			if (string.IsNullOrEmpty(stringToSave))
+				return;
 
 			Clipboard.SetText(stringToSave);
 			Utilities.ShowInformation("Text copied. Please email this text to Briradex or your distributor.");

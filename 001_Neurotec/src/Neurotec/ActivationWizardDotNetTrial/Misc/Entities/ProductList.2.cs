@@ -46,11 +46,12 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 			{
 				foreach (Component temp in item.Value)
 				{
-					// Every component name from every product is listed with an empty licence
+					// Every component name from every product is listed once with an empty licence
 					// string. The components of other products therefore show up in the result
 					// with no licences, and the selected product's entries then overwrite them by
 					// name.
-					componentsList.Add(new Component(temp.Name, string.Empty));
+					if (!componentsList.Exists(x => x.Name == temp.Name))
+						componentsList.Add(new Component(temp.Name, string.Empty));
 				}
 			}
 		
@@ -258,7 +259,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                                                          new Component("Biometrics.IrisExtractionBase", "Iris Card Extractor"),
 
                                                          new Component("Devices.FingerScanners", "Fingerprint Card Extractor"),
-                                                         new Component("Devices.Cameras", "Fingerprint Card Extractor"),
+                                                         new Component("Devices.Cameras", "Face Card Extractor"),
                                                          new Component("Devices.IrisScanners", "Iris Card Extractor"),
                                                          new Component("Biometrics.Standards.FingerCardTemplates", "Fingerprint Card Extractor"),
                                                          new Component("SmartCards", new [] {"Fingerprint Card Extractor", "Face Card Extractor", "Iris Card Extractor"}),
@@ -272,7 +273,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                                                          new Component("Biometrics.IrisDetection", "Iris Extractor"),
                                                          new Component("Biometrics.IrisExtractionBase", "Iris Extractor"),
                                                          new Component("Biometrics.IrisExtraction", "Iris Extractor"),
-                                                         new Component("Biometrics.FaceMatching", "Iris Matcher"),
+                                                         new Component("Biometrics.IrisMatching", "Iris Matcher"),
                                                          new Component("Biometrics.MatchingFusion", "Iris Matcher"),
                                                          new Component("Cluster.ClusterNode", "Iris Matcher")
                                                        }
