@@ -246,12 +246,11 @@ namespace Neurotec.LicenseCommon
 				{
 					try
 					{
-						// Reflection-only types give their attributes only as CustomAttributeData, and
-						// their types are matched by name.
-						if (!CustomAttributeData.GetCustomAttributes(ty).Any(a => a.Constructor.DeclaringType.FullName == typeof(ObsoleteAttribute).FullName))
+						// Reflection-only types are matched by name.
+						if (!IsObsoleteReflectionOnly(ty))
 						{
 							FieldInfo fi = ty.GetField("NativeModule");
-							if ((fi != null) && fi.IsStatic && fi.IsPublic && !CustomAttributeData.GetCustomAttributes(fi).Any(a => a.Constructor.DeclaringType.FullName == typeof(ObsoleteAttribute).FullName))
+							if ((fi != null) && fi.IsStatic && fi.IsPublic && !IsObsoleteReflectionOnly(fi))
 							{
 								if (fi.FieldType.FullName == typeof(NModule).FullName)
 								{
@@ -424,6 +423,15 @@ namespace Neurotec.LicenseCommon
 			string newPath = Path.Combine(Path.GetDirectoryName(path),
 				args.Name.Substring(0, args.Name.IndexOf(','))) + ".dll";
 			return Assembly.LoadFrom(newPath);
+		}
+
+		/// <summary>
+		/// Whether a member of a reflection-only assembly is marked Obsolete. Such members give their
+		/// attributes only as CustomAttributeData.
+		/// </summary>
+		private static bool IsObsoleteReflectionOnly(MemberInfo member)
+		{
+			return CustomAttributeData.GetCustomAttributes(member).Any(a => a.Constructor.DeclaringType.FullName == typeof(ObsoleteAttribute).FullName);
 		}
 
 		/// <summary>
