@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using Neurotec.ActivationWizardDotNetTrial.Forms;
 using Neurotec.LicenseCommon;
@@ -127,27 +130,27 @@ namespace Neurotec.Tests
 		public void RefreshingGoesOnAfterTheDiagnosticsWindowClosesMidPass()
 		{
 			// A proxy that holds each request for two seconds, so the refresh is mid-pass.
-			System.Net.Sockets.TcpListener proxy = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
 			proxy.Start();
-			new System.Threading.Thread(() =>
+			new Thread(() =>
 			{
 				try
 				{
 					while (true)
 					{
-						System.Net.Sockets.TcpClient client = proxy.AcceptTcpClient();
-						System.Threading.Thread.Sleep(2000);
+						TcpClient client = proxy.AcceptTcpClient();
+						Thread.Sleep(2000);
 						client.Close();
 					}
 				}
-				catch (System.Net.Sockets.SocketException)
+				catch (SocketException)
 				{
 					// Stopped.
 				}
 			}) { IsBackground = true }.Start();
 			try
 			{
-				string status = WizardHost.Run(((System.Net.IPEndPoint)proxy.LocalEndpoint).Port, port =>
+				string status = WizardHost.Run(((IPEndPoint)proxy.LocalEndpoint).Port, port =>
 				{
 					ProjectSettings settings = Singleton<ProjectSettings>.Instance;
 					settings.Products = new[] { "VeriFinger Standard SDK" };
