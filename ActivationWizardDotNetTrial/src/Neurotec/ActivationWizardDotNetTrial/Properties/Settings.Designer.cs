@@ -15,6 +15,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public global::System.Collections.Specialized.StringCollection ProductFolders {
             get {
                 return ((global::System.Collections.Specialized.StringCollection)(this["ProductFolders"]));
