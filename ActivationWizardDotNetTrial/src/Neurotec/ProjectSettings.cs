@@ -119,9 +119,9 @@ namespace Neurotec
             {
                 // Empty entries are dropped, so the trailing separator written by Save adds no
                 // blank folder.
-                string[] deviceArray = paths.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
+                string[] folders = paths.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
 
-                _productFolders.AddRange(deviceArray);
+                _productFolders.AddRange(folders);
             }
             // The application's own folder is always in the list, even if it was never saved,
             // without being added twice.
@@ -164,19 +164,18 @@ namespace Neurotec
         {
             get
             {
-                string pathValues = _props.GetProperty("Product", string.Empty);
-                string[] deviceArray = pathValues.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
-                return deviceArray;
+                string productValues = _props.GetProperty("Product", string.Empty);
+                return productValues.Split(new char[] { ';' }, System.StringSplitOptions.RemoveEmptyEntries);
             }
             set
             {
-                System.Text.StringBuilder pathValues = new System.Text.StringBuilder();
+                System.Text.StringBuilder productValues = new System.Text.StringBuilder();
                 // Throws if the value is null; an empty array stores an empty string.
                 foreach (string product in value)
                 {
-                    pathValues.AppendFormat("{0};", product);
+                    productValues.AppendFormat("{0};", product);
                 }
-                _props.SetProperty("Product", pathValues.ToString());
+                _props.SetProperty("Product", productValues.ToString());
             }
         }
 

@@ -41,7 +41,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
             this.tlPanel = new System.Windows.Forms.TableLayoutPanel();
             this.menuStatus = new System.Windows.Forms.StatusStrip();
             this.tslblStatus = new System.Windows.Forms.ToolStripStatusLabel();
-            this.tsProgressNar = new System.Windows.Forms.ToolStripProgressBar();
+            this.tsProgressBar = new System.Windows.Forms.ToolStripProgressBar();
             this.groupBox = new System.Windows.Forms.GroupBox();
             this.tbPgsInfo = new System.Windows.Forms.RichTextBox();
             this.btnStartStop = new System.Windows.Forms.Button();
@@ -150,7 +150,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
             this.tlPanel.SetColumnSpan(this.menuStatus, 2);
             this.menuStatus.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.tslblStatus,
-            this.tsProgressNar});
+            this.tsProgressBar});
             this.menuStatus.Location = new System.Drawing.Point(0, 358);
             this.menuStatus.Name = "menuStatus";
             this.menuStatus.Size = new System.Drawing.Size(570, 22);
@@ -165,11 +165,11 @@ namespace Neurotec.ActivationWizardDotNetTrial
             this.tslblStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             this.tslblStatus.ToolTipText = "Shows the current status of the ActivationWizardDotNetTrial";
             // 
-            // tsProgressNar
+            // tsProgressBar
             // 
-            this.tsProgressNar.Name = "tsProgressNar";
-            this.tsProgressNar.Size = new System.Drawing.Size(100, 16);
-            this.tsProgressNar.Visible = false;
+            this.tsProgressBar.Name = "tsProgressBar";
+            this.tsProgressBar.Size = new System.Drawing.Size(100, 16);
+            this.tsProgressBar.Visible = false;
             // 
             // groupBox
             // 
@@ -291,7 +291,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
         private System.Windows.Forms.TableLayoutPanel tlPanel;
         private System.Windows.Forms.StatusStrip menuStatus;
         private System.Windows.Forms.ToolStripStatusLabel tslblStatus;
-        private System.Windows.Forms.ToolStripProgressBar tsProgressNar;
+        private System.Windows.Forms.ToolStripProgressBar tsProgressBar;
         private System.Windows.Forms.GroupBox groupBox;
         private System.Windows.Forms.RichTextBox tbPgsInfo;
         private System.Windows.Forms.Button btnStartStop;

@@ -75,8 +75,8 @@ namespace Neurotec.ActivationWizardDotNetTrial
 
             // Escaped because the name contains parentheses, which would otherwise be read as a
             // regex group.
-            var pgNamePgRegex = new Regex(Regex.Escape("Briradex Activation Service (Trial)"));
-            var pgMatch = pgNamePgRegex.Matches(runningPgsInfo);
+            var pgNameRegex = new Regex(Regex.Escape("Briradex Activation Service (Trial)"));
+            var pgMatch = pgNameRegex.Matches(runningPgsInfo);
             if (pgMatch.Count == 0)
             {
                 // The prompt appears only when some licensing service is running but it is not the

@@ -477,7 +477,7 @@ namespace Neurotec.LicenseCommon
         /// Holds the list of licenses chosen for obtaining; shared by all callers because it is
         /// static.
         /// </summary>
-        public static NLicenseNameList LicenseToOntain
+        public static NLicenseNameList LicenseToObtain
         {
             get { return _licenseToObtain; }
             set { _licenseToObtain = value; }

@@ -527,34 +527,34 @@ namespace Neurotec.LicenseCommon
 					{
 						// Win32_Processor Architecture codes. Values not listed here, for example
 						// 5 or 12, print "Unknown".
-						int arh = int.Parse( mo["Architecture"].ToString().Trim() );
-						string cpuArh = "Architecture: ";
-						switch ( arh )
+						int architecture = int.Parse( mo["Architecture"].ToString().Trim() );
+						string cpuArchitecture = "Architecture: ";
+						switch ( architecture )
 						{
 							case ( 0 ):
-								cpuArh += "x86";
+								cpuArchitecture += "x86";
 								break;
 							case ( 1 ):
-								cpuArh += "MIPS";
+								cpuArchitecture += "MIPS";
 								break;
 							case ( 2 ):
-								cpuArh += "Alpha";
+								cpuArchitecture += "Alpha";
 								break;
 							case ( 3 ):
-								cpuArh += "PowerPC";
+								cpuArchitecture += "PowerPC";
 								break;
 							case ( 6 ):
-								cpuArh += "Intel Itanium Processor Family (IPF)";
+								cpuArchitecture += "Intel Itanium Processor Family (IPF)";
 								break;
 							case ( 9 ):
-								cpuArh += "x64";
+								cpuArchitecture += "x64";
 								break;
 							default:
-								cpuArh += "Unknown";
+								cpuArchitecture += "Unknown";
 								break;
 						}
-						cpuArh += Crlf;
-						info += cpuArh;
+						cpuArchitecture += Crlf;
+						info += cpuArchitecture;
 						info += string.Format( "Cores: {0}{1}", mo["NumberOfCores"].ToString().Trim(), Crlf );
 						// Hyperthreading is reported per processor when it has more logical
 						// processors than cores. If any of these properties is missing, the rest
@@ -612,7 +612,7 @@ namespace Neurotec.LicenseCommon
 
 
 		#region Public properties
-		public static NLicenseNameList LicenseToOntain
+		public static NLicenseNameList LicenseToObtain
 		{
 			get { return _licenseToObtain; }
 			set { _licenseToObtain = value; }

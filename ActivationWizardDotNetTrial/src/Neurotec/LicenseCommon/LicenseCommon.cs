@@ -234,15 +234,15 @@ namespace Neurotec.LicenseCommon
 			AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += new ResolveEventHandler(appDomain_ReflectionOnlyAssemblyResolve);
 			try
 			{
-				Assembly ass;
+				Assembly assembly;
 				string path = (string)AppDomain.CurrentDomain.GetData("Path");
 				// A reflection-only load runs no code from the inspected assembly.
-				ass = Assembly.ReflectionOnlyLoadFrom(path);
+				assembly = Assembly.ReflectionOnlyLoadFrom(path);
 
 				//Test NativeModule
 
-				List<FieldInfo> ds = new List<FieldInfo>();
-				foreach (Type ty in ass.GetTypes())
+				List<FieldInfo> nativeModules = new List<FieldInfo>();
+				foreach (Type ty in assembly.GetTypes())
 				{
 					try
 					{
@@ -254,7 +254,7 @@ namespace Neurotec.LicenseCommon
 							{
 								if (fi.FieldType.FullName == typeof(NModule).FullName)
 								{
-									ds.Add(fi);
+									nativeModules.Add(fi);
 								}
 							}
 						}
@@ -266,7 +266,7 @@ namespace Neurotec.LicenseCommon
 						continue;
 					}
 				}
-				if (ds.Count > 0)
+				if (nativeModules.Count > 0)
 				{
 					AppDomain.CurrentDomain.SetData("ResultString", "yes");
 					return;
@@ -481,16 +481,16 @@ namespace Neurotec.LicenseCommon
 
 			try
 			{
-				Assembly ass;
+				Assembly assembly;
 				// Reflection-only mode gathers only version and attribute data. Module information
 				// needs a real load, because reading the static field runs the type's initializer.
 				if (reflectionOnly)
 				{
-					ass = Assembly.ReflectionOnlyLoadFrom(path);
+					assembly = Assembly.ReflectionOnlyLoadFrom(path);
 					try
 					{
-						li.AssemblyVersion = ass.GetName().Version;
-						IList<CustomAttributeData> attributes = CustomAttributeData.GetCustomAttributes(ass);
+						li.AssemblyVersion = assembly.GetName().Version;
+						IList<CustomAttributeData> attributes = CustomAttributeData.GetCustomAttributes(assembly);
 						li.AssemblyTitle = FindAttribute(attributes, typeof(AssemblyTitleAttribute));
 						li.AssemblyCopyrightAttribute = FindAttribute(attributes, typeof(AssemblyCopyrightAttribute));
 						li.AssemblyVersionAttribute = FindAttribute(attributes, typeof(AssemblyInformationalVersionAttribute));
@@ -499,8 +499,8 @@ namespace Neurotec.LicenseCommon
 				}
 				else
 				{
-					ass = Assembly.LoadFrom(path);
-					foreach (Type ty in ass.GetTypes())
+					assembly = Assembly.LoadFrom(path);
+					foreach (Type ty in assembly.GetTypes())
 					{
 						try
 						{
@@ -691,7 +691,7 @@ namespace Neurotec.LicenseCommon
 		{
 			NDllInformation result = new NDllInformation(path, NDllType.Unmanaged);
 
-			List<ModuleInfo> li = new List<ModuleInfo>();
+			List<ModuleInfo> infos = new List<ModuleInfo>();
 
 			if (ptr == IntPtr.Zero)
 			{
@@ -742,9 +742,9 @@ namespace Neurotec.LicenseCommon
 					{
 						try
 						{
-							var _ModuleOf = (NModuleModuleOf)Marshal.GetDelegateForFunctionPointer(iptr, typeof(NModuleModuleOf));
-							NModule module = NModule.FromHandle(_ModuleOf());
-							li.Add(new ModuleInfo(module));
+							var moduleOf = (NModuleModuleOf)Marshal.GetDelegateForFunctionPointer(iptr, typeof(NModuleModuleOf));
+							NModule module = NModule.FromHandle(moduleOf());
+							infos.Add(new ModuleInfo(module));
 						}
 						catch (Exception e)
 						{
@@ -758,7 +758,7 @@ namespace Neurotec.LicenseCommon
 				result.Error.Add("exception while calling the function. Details: " + e.Message);
 			}
 
-			result.ModuleInfos = li.ToArray();
+			result.ModuleInfos = infos.ToArray();
 			return result;
 		}
 

@@ -42,10 +42,10 @@ namespace Neurotec.Licensing
 				return null;
 			// Created without claiming ownership; ownership is claimed only when ownsHandle is
 			// set, so borrowed handles are never freed by this wrapper.
-			NLicManDongle control = new NLicManDongle(handle, false);
+			NLicManDongle dongle = new NLicManDongle(handle, false);
 			if (ownsHandle)
-				control.ClaimHandle();
-			return control;
+				dongle.ClaimHandle();
+			return dongle;
 		}
 
 		private NLicManDongle(IntPtr handle, bool claimHandle)

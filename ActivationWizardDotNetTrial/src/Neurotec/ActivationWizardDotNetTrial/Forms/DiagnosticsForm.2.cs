@@ -174,7 +174,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
 			}
 
 			//get licenses
-			Diagnostics.LicenseToOntain = ProductList.GetLicenses(ProductList.GetComponents(Singleton<ProjectSettings>.Instance.Products));
+			Diagnostics.LicenseToObtain = ProductList.GetLicenses(ProductList.GetComponents(Singleton<ProjectSettings>.Instance.Products));
 
 			#region Computer and application information
 
@@ -301,7 +301,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
 				productRegistrationText += EnvelopeString("Product registration",
 				                                          string.Format("{0}{1}{0}", envelopString,
 				                                                        Diagnostics.GetComponentInformation(Singleton<ProjectSettings>.Instance.ProductFolders.ToArray(),
-				                                                                                            Diagnostics.LicenseToOntain,
+				                                                                                            Diagnostics.LicenseToObtain,
 				                                                                                            checkActivation)));
 			}
 			catch (Exception ex)

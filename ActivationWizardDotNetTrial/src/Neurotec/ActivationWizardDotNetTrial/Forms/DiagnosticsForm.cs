@@ -88,10 +88,10 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 Utilities.WriteToLog("Diagnostics generation started.");
                 // checkLicense becomes the worker's e.Argument, which bwDiagnostics_DoWork casts
                 // to bool. The worker's string result is read back below.
-                RunWorkerCompletedEventArgs e_ = BusyForm.RunLongTask("Please wait... this operation could take up to 10 minutes..", "Generating diagnostics ...", bwDiagnostics_DoWork, true, checkLicense);
+                RunWorkerCompletedEventArgs completed = BusyForm.RunLongTask("Please wait... this operation could take up to 10 minutes..", "Generating diagnostics ...", bwDiagnostics_DoWork, true, checkLicense);
                 Utilities.WriteToLog("Diagnostics was generated.");
 
-                string results = (string)e_.Result;
+                string results = (string)completed.Result;
                 try
                 {
                     // A failure to read the log is recorded in the report instead of aborting
@@ -157,8 +157,8 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             if (bw != null)
                 bw.ReportProgress(0, "Collecting general information...");
             // This must be set before the sections run, because the product registration step
-            // reads Diagnostics.LicenseToOntain back as its license list.
-            Diagnostics.LicenseToOntain = ProductList.GetLicenses(ProductList.GetComponents(Singleton<ProjectSettings>.Instance.Products));
+            // reads Diagnostics.LicenseToObtain back as its license list.
+            Diagnostics.LicenseToObtain = ProductList.GetLicenses(ProductList.GetComponents(Singleton<ProjectSettings>.Instance.Products));
             // General information
             try
             {
@@ -229,7 +229,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             string contentActiv = string.Empty;
             try
             {
-                contentActiv += EnvelopeString("Product registration", string.Format("{0}{1}{0}", separator, Diagnostics.GetComponentInformation(Singleton<ProjectSettings>.Instance.ProductFolders.ToArray(), Diagnostics.LicenseToOntain, checkLicense)));
+                contentActiv += EnvelopeString("Product registration", string.Format("{0}{1}{0}", separator, Diagnostics.GetComponentInformation(Singleton<ProjectSettings>.Instance.ProductFolders.ToArray(), Diagnostics.LicenseToObtain, checkLicense)));
             }
             catch (Exception ex)
             {

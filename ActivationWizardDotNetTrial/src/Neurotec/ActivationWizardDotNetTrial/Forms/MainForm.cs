@@ -23,7 +23,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
         private TableLayoutPanel tlPanel;
         private StatusStrip menuStatus;
         private ToolStripStatusLabel tslblStatus;
-        private ToolStripProgressBar tsProgressNar;
+        private ToolStripProgressBar tsProgressBar;
         private GroupBox groupBox;
         private RichTextBox tbPgsInfo;
         private Button btnStartStop;
@@ -161,7 +161,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
         private void proxyForActivationToolStripMenuItem_Click(object sender, EventArgs e)
         {
 
-            ConnectionSettingsForm productSelectionForm = new ConnectionSettingsForm
+            ConnectionSettingsForm connectionSettingsForm = new ConnectionSettingsForm
             {
                 ProxyEnabled = Singleton<ProjectSettings>.Instance.UseProxy,
                 ProxyAddress = Singleton<ProjectSettings>.Instance.ProxyAddress,
@@ -170,18 +170,18 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 ProxyPassword = Singleton<ProjectSettings>.Instance.ProxyPassword
             };
 
-            if (productSelectionForm.ShowDialog() == DialogResult.OK)
+            if (connectionSettingsForm.ShowDialog() == DialogResult.OK)
             {
                 // Proxy details are replaced only when the proxy is enabled. When it is disabled
                 // the old values stay in memory, but WritePgdConf skips them because UseProxy is
                 // false.
-                Singleton<ProjectSettings>.Instance.UseProxy = productSelectionForm.ProxyEnabled;
+                Singleton<ProjectSettings>.Instance.UseProxy = connectionSettingsForm.ProxyEnabled;
                 if (Singleton<ProjectSettings>.Instance.UseProxy)
                 {
-                    Singleton<ProjectSettings>.Instance.ProxyAddress = productSelectionForm.ProxyAddress;
-                    Singleton<ProjectSettings>.Instance.ProxyUsername = productSelectionForm.ProxyUsername;
-                    Singleton<ProjectSettings>.Instance.ProxyPassword = productSelectionForm.ProxyPassword;
-                    Singleton<ProjectSettings>.Instance.ProxyPort = productSelectionForm.ProxyPort;
+                    Singleton<ProjectSettings>.Instance.ProxyAddress = connectionSettingsForm.ProxyAddress;
+                    Singleton<ProjectSettings>.Instance.ProxyUsername = connectionSettingsForm.ProxyUsername;
+                    Singleton<ProjectSettings>.Instance.ProxyPassword = connectionSettingsForm.ProxyPassword;
+                    Singleton<ProjectSettings>.Instance.ProxyPort = connectionSettingsForm.ProxyPort;
                 }
                 Utilities.ShowInformation("In order to apply the changes, please restart the Briradex service!");
             }
@@ -616,7 +616,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             tlPanel = new TableLayoutPanel();
             menuStatus = new StatusStrip();
             tslblStatus = new ToolStripStatusLabel();
-            tsProgressNar = new ToolStripProgressBar();
+            tsProgressBar = new ToolStripProgressBar();
             groupBox = new GroupBox();
             tbPgsInfo = new RichTextBox();
             btnStartStop = new Button();
@@ -717,7 +717,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             // 
             menuStatus.BackColor = System.Drawing.Color.White;
             tlPanel.SetColumnSpan(menuStatus, 2);
-            menuStatus.Items.AddRange(new ToolStripItem[] { tslblStatus, tsProgressNar });
+            menuStatus.Items.AddRange(new ToolStripItem[] { tslblStatus, tsProgressBar });
             menuStatus.Location = new System.Drawing.Point(0, 358);
             menuStatus.Name = "menuStatus";
             menuStatus.Size = new System.Drawing.Size(570, 22);
@@ -732,11 +732,11 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             tslblStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             tslblStatus.ToolTipText = "Shows the current status of the ActivationWizardDotNetTrial";
             // 
-            // tsProgressNar
+            // tsProgressBar
             // 
-            tsProgressNar.Name = "tsProgressNar";
-            tsProgressNar.Size = new System.Drawing.Size(100, 16);
-            tsProgressNar.Visible = false;
+            tsProgressBar.Name = "tsProgressBar";
+            tsProgressBar.Size = new System.Drawing.Size(100, 16);
+            tsProgressBar.Visible = false;
             // 
             // groupBox
             // 

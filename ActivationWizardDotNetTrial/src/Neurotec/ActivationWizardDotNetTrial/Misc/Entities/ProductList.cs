@@ -496,13 +496,13 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 			{
 				_productList = new ProductList();
 			}
-			List<string> _result = new List<string>();
+			List<string> result = new List<string>();
 			// Only the keys are read; the component arrays are not exposed by this method.
 			foreach (KeyValuePair<string, Component[]> p in _productList._products)
 			{
-				_result.Add(p.Key);
+				result.Add(p.Key);
 			}
-			return _result.ToArray();
+			return result.ToArray();
 		}
 
 		/// <summary>
@@ -515,7 +515,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 			{
 				_productList = new ProductList();
 			}
-			List<Component> _result = new List<Component>();
+			List<Component> result = new List<Component>();
 			// Placeholders follow the dictionary's enumeration order of products and, within a
 			// product, the declared order of its components.
 			foreach (KeyValuePair<string, Component[]> p in _productList._products)
@@ -526,7 +526,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 					// its name and string.Empty. These placeholders never went through the
 					// LongName lookup in the constructor. A name used by several products gets one
 					// placeholder per product.
-					_result.Add(new Component(c.Name, string.Empty));
+					result.Add(new Component(c.Name, string.Empty));
 				}
 			}
 			// Throws KeyNotFoundException if product is not one of the names returned by
@@ -537,17 +537,17 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 				// same name and is appended at the end, in declared order. Example: for
 				// "SentiSight SDK", "Media", "Devices.Cameras" and "SentiSight" each drop one
 				// placeholder and are added last, in that order.
-				Component cToRemove = _result.Find(x => x.Name == c.Name);
+				Component cToRemove = result.Find(x => x.Name == c.Name);
 				if (cToRemove != null)
 				{
-					_result.Remove(cToRemove);
+					result.Remove(cToRemove);
 				}
 				// The object added is the catalogue's own instance, not a copy. A caller that
 				// changes its Licenses or LicensesNames changes the catalogue for the rest of the
 				// process.
-				_result.Add(c);
+				result.Add(c);
 			}
-			return _result.ToArray();
+			return result.ToArray();
 		}
         /// <summary>
         /// Collects the distinct resolved licenses of the given components, in first-seen order.
@@ -591,9 +591,9 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
 			{
 				_productList = new ProductList();
 			}
-			// _result holds only copies made below, never catalogue objects, so every later change
+			// result holds only copies made below, never catalogue objects, so every later change
 			// in this method stays inside the returned array.
-			List<Component> _result = new List<Component>();
+			List<Component> result = new List<Component>();
 
             foreach (string p in products)
             {
@@ -605,7 +605,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                 {
                     // Matching is by component name only, ordinal and case-sensitive. The result
                     // keeps the order in which names first appear across the calls.
-                    Component found = _result.Find(x => x.Name == c.Name);
+                    Component found = result.Find(x => x.Name == c.Name);
                     if (found == null)
                     {
                         // The first time a name is seen, a new Component is built instead of
@@ -617,7 +617,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                         // than sharing c.LicensesNames, so the AddRange at the merge step below
                         // does not reach c.
                         copy.LicensesNames.AddRange((IEnumerable<NLicenseName>)c.LicensesNames);
-                        _result.Add(copy);
+                        result.Add(copy);
                     }
                     else
                     {
@@ -640,7 +640,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                 }
             }
             //remove duplicates, because NCheck consist of Fingerprint Extractor and Matcher and dublicates are possible in licenses cases
-            foreach (Component c in _result)
+            foreach (Component c in result)
             {
                 // Keeps the first occurrence of each license string, in the order first seen.
                 // Strings are compared by value and case-sensitively.
@@ -653,7 +653,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                     }
                 }
                 // Reassigning properties of the items is allowed inside this foreach. Only adding
-                // to or removing from _result would make the enumerator throw.
+                // to or removing from result would make the enumerator throw.
                 c.Licenses = tempLic.ToArray();
 
                 // The same first-seen de-duplication is applied to the resolved names. What counts
@@ -670,7 +670,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                 // list is disturbed.
                 c.LicensesNames = tempLicNames;
             }
-			return _result.ToArray();
+			return result.ToArray();
 		}
 		#endregion
 	}
