@@ -187,8 +187,7 @@ namespace Neurotec.ActivationWizardDotNetTrial
                 {
                     string trialTimeThroughProxyInformation = Diagnostics.GetTrialTimeThroughProxyInformation();
                     string ipInformation = Diagnostics.GetIpInformation();
-                    string temp = String.Format("Trial Information:\n\n{0}\n\nIP Address:\n\n{1}", trialTimeThroughProxyInformation, ipInformation);
-                    UpdateTrialInformation(temp);
+                    UpdateTrialInformation(String.Format("Trial Information:\n\n{0}\n\nIP Address:\n\n{1}", trialTimeThroughProxyInformation, ipInformation));
                 }
                 catch (Exception ex)
                 {

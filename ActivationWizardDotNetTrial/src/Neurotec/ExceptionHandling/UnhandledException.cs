@@ -31,7 +31,7 @@ namespace Neurotec.ExceptionHandling
 		private static void Report(Exception exception)
 		{
 			Utilities.WriteToLog("Unhandled exception: {0}", exception);
-			MessageBox.Show((IWin32Window)null, string.Format("An unexpected error occurred.{0}Details: {1}", Environment.NewLine, exception == null ? "unknown error" : exception.Message),
+			MessageBox.Show(null, string.Format("An unexpected error occurred.{0}Details: {1}", Environment.NewLine, exception == null ? "unknown error" : exception.Message),
 				Utilities.GetCurrentApplicationName() + " - Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		}
 	}

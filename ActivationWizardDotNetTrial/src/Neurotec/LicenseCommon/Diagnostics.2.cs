@@ -317,7 +317,7 @@ namespace Neurotec.LicenseCommon
                 // keep this loop going forever.
                 while (bytes < buflen)
                 {
-                    bytes += stream.Read(buffer, bytes, 4096 - bytes);
+                    bytes += stream.Read(buffer, bytes, buffer.Length - bytes);
                 }
                 tcpc.Close();
                 // Skips the first six bytes of the reply and decodes the rest of the 4096-byte

@@ -239,8 +239,7 @@ namespace Neurotec.LicenseCommon
 			}
 			catch ( Exception e )
 			{
-				Exception newEx = new Exception( string.Format( "Invalid proxy settings.{0}Details: {1}", Crlf, e.Message ) );
-				throw newEx;
+				throw new Exception( string.Format( "Invalid proxy settings.{0}Details: {1}", Crlf, e.Message ) );
 			}
 
 			try
@@ -327,8 +326,7 @@ namespace Neurotec.LicenseCommon
 					}
 					using ( StreamReader reader = new StreamReader( dataStream ) )
 					{
-						string responseFromServer = reader.ReadToEnd();
-						return ( responseFromServer );
+						return ( reader.ReadToEnd() );
 					}
 				}
 			}
@@ -368,7 +366,7 @@ namespace Neurotec.LicenseCommon
 				// Receive the response from the remote device.
 				for ( int i = 10; bytesRec < 190 && i != 0; i-- )
 				{
-					bytesRec += socket.Receive( bytes, bytesRec, 10 * 1000 - bytesRec, SocketFlags.None );
+					bytesRec += socket.Receive( bytes, bytesRec, bytes.Length - bytesRec, SocketFlags.None );
 				}
 
 				// Receive can return zeroes in the string and cause the ASCII to truncate
@@ -430,15 +428,14 @@ namespace Neurotec.LicenseCommon
 				int read = 0;
 				while ( read < 10 )
 				{
-					int count = st.Read( bytes, read, 4096 - read );
+					int count = st.Read( bytes, read, bytes.Length - read );
 					if ( count == 0 )
 						break;
 					read += count;
 				}
 				// The first 6 bytes of the reply are left out of the returned text, which ends
 				// with the last byte received.
-				string retString = Encoding.ASCII.GetString( bytes, 6, Math.Max( read - 6, 0 ) );
-				return ( retString );
+				return ( Encoding.ASCII.GetString( bytes, 6, Math.Max( read - 6, 0 ) ) );
 			}
 			catch ( Exception e )
 			{

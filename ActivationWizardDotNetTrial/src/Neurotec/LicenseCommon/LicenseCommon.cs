@@ -399,8 +399,7 @@ namespace Neurotec.LicenseCommon
 				domain.SetData("Path", String.Empty);
 				domain.DoCallBack(GetLibraryInfoForManagedHelper);
 				// Null when the helper hit an exception outside its per-file handling.
-				NDllInformation[] result = (NDllInformation[])domain.GetData("Result");
-				return result;
+				return (NDllInformation[])domain.GetData("Result");
 			}
 			catch (Exception)
 			{
@@ -657,8 +656,7 @@ namespace Neurotec.LicenseCommon
 				// block restores the previous directory.
 				Environment.CurrentDirectory = Path.GetDirectoryName(path);
 				// LoadLibrary returns IntPtr.Zero on failure, which callers check.
-				IntPtr ptr = NativeMethods.LoadLibrary(path);
-				return ptr;
+				return NativeMethods.LoadLibrary(path);
 			}
 			catch
 			{
@@ -798,7 +796,7 @@ namespace Neurotec.LicenseCommon
 
 		public static void ShowError(string message)
 		{
-			MessageBox.Show((IWin32Window)null, message, GetCurrentApplicationName() + " - Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			MessageBox.Show(null, message, GetCurrentApplicationName() + " - Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			// Only errors are written to the log; the other dialogs are not.
 			WriteToLog(message);
 		}
@@ -810,7 +808,7 @@ namespace Neurotec.LicenseCommon
 
 		public static void ShowWarning(string message)
 		{
-			MessageBox.Show((IWin32Window)null, message, GetCurrentApplicationName() + " - Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(null, message, GetCurrentApplicationName() + " - Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 		}
 
 		public static void ShowInformation(string format, params object[] args)
@@ -820,7 +818,7 @@ namespace Neurotec.LicenseCommon
 
 		public static void ShowInformation(string message)
 		{
-			MessageBox.Show((IWin32Window)null, message, GetCurrentApplicationName() + " - Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+			MessageBox.Show(null, message, GetCurrentApplicationName() + " - Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
 		}
 
 		public static bool ShowQuestion(string format, params object[] args)
@@ -830,7 +828,7 @@ namespace Neurotec.LicenseCommon
 
 		public static bool ShowQuestion(string message)
 		{
-			if (DialogResult.Yes == MessageBox.Show((IWin32Window)null, message, GetCurrentApplicationName() + " - Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
+			if (DialogResult.Yes == MessageBox.Show(null, message, GetCurrentApplicationName() + " - Question", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 			{
 				return true;
 			}
@@ -1001,9 +999,7 @@ namespace Neurotec.LicenseCommon
 
 			// A reply that is not a bare address makes Parse throw, which GetIpInformation reports
 			// as a failure.
-			IPAddress ip = IPAddress.Parse(requestHtml);
-
-			return ip;
+			return IPAddress.Parse(requestHtml);
 		}
 
 		public static string[] GetAllFileNames(string baseDir, string pattern)

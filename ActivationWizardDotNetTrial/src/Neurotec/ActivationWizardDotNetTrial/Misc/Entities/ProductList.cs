@@ -616,7 +616,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                         // The resolved names are copied into the new component's own list rather
                         // than sharing c.LicensesNames, so the AddRange at the merge step below
                         // does not reach c.
-                        copy.LicensesNames.AddRange((IEnumerable<NLicenseName>)c.LicensesNames);
+                        copy.LicensesNames.AddRange(c.LicensesNames);
                         result.Add(copy);
                     }
                     else
@@ -627,15 +627,15 @@ namespace Neurotec.ActivationWizardDotNetTrial.Misc.Entities
                         // VeriFinger Standard SDK and {"Fingerprint Extractor", "Fingerprint
                         // Client"} in VeriFinger Extended SDK. Choosing both gives three entries
                         // here, which the pass below cuts to two.
-                        List<string> tempLic = new List<string>((IEnumerable<string>)found.Licenses);
-                        tempLic.AddRange((IEnumerable<string>)c.Licenses);
+                        List<string> tempLic = new List<string>(found.Licenses);
+                        tempLic.AddRange(c.Licenses);
                         // A new array is assigned rather than writing into the existing one, so
                         // whatever array the copy was built from is never written to.
                         found.Licenses = tempLic.ToArray();
 
                         // Resolved names are merged the same way as the strings above. Duplicates
                         // are left in place here and removed in the final pass.
-                        found.LicensesNames.AddRange((IEnumerable<NLicenseName>)c.LicensesNames);
+                        found.LicensesNames.AddRange(c.LicensesNames);
                     }
                 }
             }
