@@ -84,7 +84,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                 Utilities.ShowError(string.Format("Failed to load the settings. Reason: {0}", exception.Message));
             }
             CheckDirectories();
-            ReadPgdConf("pgd.conf");
+            ReadPgdConf(ProjectSettings.LOCATION_PGD);
             // With no products chosen yet, the user must pick some. The service is then stopped
             // and reinstalled so it starts with the new choice; cancelling closes the wizard.
             if (Singleton<ProjectSettings>.Instance.Products.Length == 0)
@@ -112,7 +112,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
             string data = Diagnostics.GetRunningPgsInfo(out isRunning);
             // Regex.Escape makes the parentheses in the service name match literally instead of
             // forming a group.
-            Regex trialRegEx = new Regex(Regex.Escape("Briradex Activation Service (Trial)"));
+            Regex trialRegEx = new Regex(Regex.Escape(ProjectSettings.DESCRIPTION_PG_TRIAL));
             MatchCollection trialMatches = trialRegEx.Matches(data);
             // The prompt appears only when some service is running and none of them is the trial
             // one. If nothing runs at all, nothing is asked.
@@ -350,7 +350,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
         {
             try
             {
-                using (System.IO.StreamWriter sw = new System.IO.StreamWriter("pgd.conf"))
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(ProjectSettings.LOCATION_PGD))
                 {
                     sw.WriteLine("Mode = server");
                     if (Singleton<ProjectSettings>.Instance.UseProxy)
@@ -405,7 +405,7 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                   {
                     foreach (var subDir in System.IO.Directory.GetDirectories(userFolder))
                     {
-                      foreach (var platform in new[] { @"Win64_x64", @"Win32_x86" })
+                      foreach (var platform in new[] { ProjectSettings.LOCATION_PATH_PREFIX_X64, ProjectSettings.LOCATION_PATH_PREFIX_X86 })
                       {
                         // GetDirectories returns full paths, so combining userFolder with subDir
                         // yields subDir itself.
@@ -462,8 +462,8 @@ namespace Neurotec.ActivationWizardDotNetTrial.Forms
                             pg.Remove();
                         }
                     }
-                    NProtectionGovernor npg = NProtectionGovernor.Create("Briradex", System.IO.Path.Combine(
-                        Utilities.GetCurrentApplicationLocation(), "pg.exe"
+                    NProtectionGovernor npg = NProtectionGovernor.Create(ProjectSettings.N_SERVICE_NAME, System.IO.Path.Combine(
+                        Utilities.GetCurrentApplicationLocation(), ProjectSettings.LOCATION_PG
                     ));
                     npg.Start();
                 }

@@ -44,7 +44,7 @@ namespace Neurotec.ActivationWizardDotNet.Misc.Entities
 			Install();
 		}
 
-		public bool IsObsolete { get { return this._serviceName == "Lorrozo"; } }
+		public bool IsObsolete { get { return this._serviceName == ProjectSettings.N_SERVICE_NAME_OLD; } }
 
 		/// <summary>
 		/// Process id 0 means the service has no running process.
@@ -65,7 +65,7 @@ namespace Neurotec.ActivationWizardDotNet.Misc.Entities
 		/// </summary>
 		public static NProtectionGovernor[] QueryExisting()
 		{
-			string[] names = new string[] { "Lorrozo", "Briradex" };
+			string[] names = new string[] { ProjectSettings.N_SERVICE_NAME_OLD, ProjectSettings.N_SERVICE_NAME };
 			List<NProtectionGovernor> list = new List<NProtectionGovernor>();
 			foreach (string name in names)
 			{
@@ -90,7 +90,7 @@ namespace Neurotec.ActivationWizardDotNet.Misc.Entities
 				return;
 			}
 
-			WindowsServices.InstallService(this._serviceName, "Briradex activation service", this._path);
+			WindowsServices.InstallService(this._serviceName, ProjectSettings.N_SERVICE_DESCRIPTION, this._path);
 		}
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace Neurotec.ActivationWizardDotNet.Misc.Entities
 			if (appPath == null)
 				throw new Exception("Failed to find path to module");
 
-			string configPath = Path.Combine(appPath, "pgd.conf");
+			string configPath = Path.Combine(appPath, ProjectSettings.LOCATION_PGD);
 
 			str.AppendFormat("Configuration file (pgd.conf): ");
 			try
