@@ -23,14 +23,14 @@ namespace Neurotec
         /// </summary>
         public override bool Equals(object obj)
         {
-            NLicenseName l2 = obj as NLicenseName;
+            NLicenseName item = obj as NLicenseName;
 
-            if (l2 == null)
+            if (item == null)
             {
                 return false;
             }
 
-            return (this.Id == l2.Id && l2.LongName == this.LongName);
+            return (this.Id == item.Id && item.LongName == this.LongName);
         }
 
         public override int GetHashCode()

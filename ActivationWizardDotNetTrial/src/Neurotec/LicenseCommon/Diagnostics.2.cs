@@ -162,8 +162,7 @@ namespace Neurotec.LicenseCommon
             }
             catch (Exception e)
             {
-                Exception xx = new Exception(string.Format("Invalid proxy settings.{0}Details: {1}", CRLF, e.Message));
-                throw xx;
+                throw new Exception(string.Format("Invalid proxy settings.{0}Details: {1}", CRLF, e.Message));
             }
 
             try
@@ -250,11 +249,11 @@ namespace Neurotec.LicenseCommon
                 socket.ReceiveTimeout = timeout;
                 socket.Connect("pserver.briradex.com", 80);
                 socket.Send(Encoding.ASCII.GetBytes(snd));
-                int rcvLenth = 190;
+                int rcvLength = 190;
                 int offset = 0;
                 // Reads until at least 190 bytes have arrived or ten Receive calls were made; a
                 // Receive that returns 0 on a closed connection only uses up an attempt.
-                for (int i = 10; offset < rcvLenth && i != 0; --i)
+                for (int i = 10; offset < rcvLength && i != 0; --i)
                 {
                     offset += socket.Receive(rcv, offset, RcvSize - offset, SocketFlags.None);
                 }
@@ -742,18 +741,18 @@ namespace Neurotec.LicenseCommon
                         sb.AppendFormat("{0}{1}{1}{1}{1}{2}{3}", prefix, TAB, activated, CRLF);
                     }
 
-                    foreach (string str2 in item.Error)
+                    foreach (string error in item.Error)
                     {
-                        sb.AppendFormat("{0}{1}{1}{1}{1}Error: {2}{3}", prefix, TAB, str2, CRLF);
+                        sb.AppendFormat("{0}{1}{1}{1}{1}Error: {2}{3}", prefix, TAB, error, CRLF);
                     }
 
                     neurotec.Append(sb.ToString());
                 }
                 else
                 {
-                    foreach (string str2 in item.Error)
+                    foreach (string error in item.Error)
                     {
-                        sb.AppendFormat("{0}{1}{1}{1}{1}Error: {2}{3}", prefix, TAB, str2, CRLF);
+                        sb.AppendFormat("{0}{1}{1}{1}{1}Error: {2}{3}", prefix, TAB, error, CRLF);
                     }
 
                     if (isNeuro)

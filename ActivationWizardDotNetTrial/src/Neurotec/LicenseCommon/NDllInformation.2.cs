@@ -24,7 +24,7 @@ namespace Neurotec.LicenseCommon
         /// </summary>
         DateTime _creationTime = DateTime.Now;
         String _assemblyTitle;
-        Version _assmeblyVersion;
+        Version _assemblyVersion;
         string _versionAttribute;
         string _copyrightAttribute;
 
@@ -75,8 +75,8 @@ namespace Neurotec.LicenseCommon
 
         public Version AssemblyVersion
         {
-            get { return _assmeblyVersion; }
-            internal set { _assmeblyVersion = value; }
+            get { return _assemblyVersion; }
+            internal set { _assemblyVersion = value; }
         }
 
         public String AssemblyVersionAttribute
